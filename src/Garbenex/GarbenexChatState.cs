@@ -276,7 +276,7 @@ namespace Garbenex
             get
             {
                 if (!GarbenexLuaStore.Instance ||
-                    GarbenexLuaStore.Instance.Character == GarbenexCharacter.None ||
+                    GarbenexLuaStore.Instance.Character == GarbenexCharacter.NONE ||
                     GarbenexLuaStore.Instance.CalendarDay < 0)
                 {
                     return null;
@@ -413,7 +413,7 @@ namespace Garbenex
             if (descriptions == null &&
                 sidebarDescriptionTextAsset)
             {
-                descriptions = TinyInkParser.GetChunkedContentByName(sidebarDescriptionTextAsset.text, chunkSize: 20, removeWhitespacePriorToParse: false);
+                descriptions = TinyInkParser.GetChunkedContentByName(sidebarDescriptionTextAsset.text, parachuteCount: 20);
             }
 
             if (!GarbenexLuaStore.Instance)

@@ -133,8 +133,7 @@ namespace Garbenex
           }
           
           // Each chunk becomes one mail; day and index together identify it across calls.
-          var chunks = TinyInkParser.GetChunkedContent(content, 5,
-            includeStatusMessages: true);
+          var chunks = TinyInkParser.GetChunkedContent(content, 5);
           if (chunks == null || chunks.Length == 0) {
             this.cachedChunks.Add(null);
             continue;
@@ -197,7 +196,7 @@ namespace Garbenex
     public bool AllRead {
       get {
         if (!GarbenexLuaStore.Instance ||
-            GarbenexLuaStore.Instance.GetCharacter() == GarbenexCharacter.None) {
+            GarbenexLuaStore.Instance.GetCharacter() == GarbenexCharacter.NONE) {
           return true;
         }
         // Fills in any mail not yet shown so that unread new mail counts against the result.
@@ -232,12 +231,12 @@ namespace Garbenex
 
     protected override void TryPopulate() {
       if (!GarbenexLuaStore.Instance ||
-          GarbenexLuaStore.Instance.GetCharacter() == GarbenexCharacter.None) {
+          GarbenexLuaStore.Instance.GetCharacter() == GarbenexCharacter.NONE) {
         return;
       }
       var day = GarbenexLuaStore.Instance.CalendarDay;
       var character = GarbenexLuaStore.Instance.GetCharacter();
-      if (character == GarbenexCharacter.None) return;
+      if (character == GarbenexCharacter.NONE) return;
       var content = GetContentsForCharacter(character);
       if (content == null) return;
       

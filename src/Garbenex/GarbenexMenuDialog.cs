@@ -85,6 +85,10 @@ namespace Garbenex {
       return base.AddOption(text, interactable, targetBlock);
     }
 
+    public bool AddOption(string text, bool interactable, Fungus.Block targetBlock, GarbenexFaction faction) {
+      return OptionAdded(AddOptionInternal(text, interactable, targetBlock, faction));
+    }
+
     /// <summary>
     /// Plain options without a faction hide the faction icon and subtitle, since a recycled button
     /// may still show them from an earlier faction option.
@@ -194,6 +198,20 @@ namespace Garbenex {
     /// </summary>
     protected virtual IEnumerator OnButtonClicked(Fungus.Block block, GarbenexFaction faction) {
       GarbenexStateMachine.Instance.UnlockAchievement("GARBENEX_DECISION");
+
+      if (GarbenexLuaStore.Instance) {
+        switch (faction) {
+          case GarbenexFaction.CradlesGraces:
+            GarbenexLuaStore.Instance.SelectedCG();
+            break;
+          case GarbenexFaction.CelestialMechanics:
+            GarbenexLuaStore.Instance.SelectedCM();
+            break;
+          case GarbenexFaction.MemorialFoundation:
+            GarbenexLuaStore.Instance.SelectedMF();
+            break;
+        }
+      }
 
       EventSystem.current.SetSelectedGameObject(null);
 

@@ -30,10 +30,10 @@ namespace Garbenex
       // loading to unload them.
       if (GarbenexStateMachine.Instance.State == GarbenexStateMachine.Instance.GameState) {
         GarbenexStateMachine.Instance.LoadingState
-          .TransitionThroughAndUnload<GarbenexPrototypeCompleteState>(
+          .TransitionThroughAndUnload<GarbenexPrototypeDoneState>(
               GarbenexStateMachine.Instance.PrototypeDoneState);
       } else {
-        GarbenexStateMachine.Instance.TransitionToState<GarbenexPrototypeCompleteState>(
+        GarbenexStateMachine.Instance.TransitionToState<GarbenexPrototypeDoneState>(
             GarbenexStateMachine.Instance.PrototypeDoneState);
       }
     }

@@ -34,7 +34,7 @@ namespace Garbenex
             gameObject.SetActive(false);
         }
 
-        public bool Read => !string.IsNullOrEmpty(VarName) && GarbenexLuaStore.Instance && GarbenexLuaStore.Instance.CalendarDay != -1 && GarbenexLuaStore.Instance.Character != GarbenexCharacter.Null
+        public bool Read => !string.IsNullOrEmpty(VarName) && GarbenexLuaStore.Instance && GarbenexLuaStore.Instance.CalendarDay != -1 && GarbenexLuaStore.Instance.Character != GarbenexCharacter.NONE
             && ((string.IsNullOrEmpty(subjectLine.text) == true) || GarbenexLuaStore.Instance.GetBool(VarName, false));
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace Garbenex
             get
             {
                 // With no store or no character, nothing is saved and the item is never dimmed.
-                if (!GarbenexLuaStore.Instance || GarbenexLuaStore.Instance.Character == GarbenexCharacter.Null)
+                if (!GarbenexLuaStore.Instance || GarbenexLuaStore.Instance.Character == GarbenexCharacter.NONE)
                 {
                     return null;
                 }

@@ -1,7 +1,6 @@
 using Fungus;
 using System;
 using System.Linq;
-using System.Runtime.Remoting.Contexts;
 using System.Security;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using ZalnoFen;
-using ZalnoFen.MainUI;
 using UnityEngine;
 using Fungus;
-using Saimiri;
-using lf2;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -425,7 +422,7 @@ namespace ZalnoFen.Serialization
 			return GetGameParameter<float>(key, def);
 		}
 
-		public	bool	GetGameParameterBool(string key, bool def)
+		public	bool	GetGameParameterBool(string key, bool def = false)
 		{
 			return GetGameParameter<bool>(key, def);
 		}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Steamworks;
-using ZalnoFen.Social.Platform;
 
 namespace ZalnoFen.Social.Steam {
     public partial class SteamPlatform : ISocialPlatform {

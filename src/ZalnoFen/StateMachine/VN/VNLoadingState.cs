@@ -84,6 +84,14 @@ namespace ZalnoFen.StateMachine.VN
             }
         }
 
+        /// <summary>
+        /// Typed form of TransitionThroughAndUnload for callers that name the target state's type.
+        /// </summary>
+        public void TransitionThroughAndUnload<T>(T targetState, bool force = false, Action completeListener = null) where T : IAsyncState
+        {
+            TransitionThroughAndUnload((IAsyncState)targetState, force, completeListener);
+        }
+
         private IEnumerator TransitionThroughAndUnloadInternal(IAsyncState targetState, bool force, Action completeListener)
         {
             VNStateMachine.Instance.TransitionToState(VNStateMachine.Instance.LoadingState);

@@ -1,0 +1,148 @@
+// Stand-in for UnityEngine.Transform and UnityEngine.RectTransform (the Unity engine is not available here): the hierarchy and local values.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	public class Transform : Component, IEnumerable {
+		[NonSerialized] internal Transform parentT;
+		[NonSerialized] internal List<Transform> children = new List<Transform>();
+		[SerializeField] Vector3 m_LocalPosition;
+		[SerializeField] Vector3 m_LocalEulerAngles;
+		[SerializeField] Vector3 m_LocalScale = Vector3.one;
+
+		public Transform parent {
+			get { return parentT; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root {
+			get {
+				var t = this;
+				while (t.parentT != null)
+					t = t.parentT;
+				return t;
+			}
+		}
+
+		public int childCount { get { return children.Count; } }
+
+		public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+		public Vector3 localEulerAngles { get { return m_LocalEulerAngles; } set { m_LocalEulerAngles = value; } }
+
+		internal void CopyLocalFrom(Transform other) {
+			m_LocalPosition = other.m_LocalPosition;
+			m_LocalEulerAngles = other.m_LocalEulerAngles;
+			m_LocalScale = other.m_LocalScale;
+		}
+
+		public Transform GetChild(int index) {
+			if (index < 0 || index >= children.Count)
+				throw new UnityException("Transform child out of bounds");
+			return children[index];
+		}
+
+		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+
+		public void SetParent(Transform p, bool worldPositionStays) {
+			if ((object)p == this || p == parentT)
+				return;
+			for (var t = p; t != null; t = t.parentT)
+				if (t == this) {
+					Debug.LogError("Cannot make a GameObject a child of itself or of its own children.");
+					return;
+				}
+			var g = go;
+			bool wasLive = g.IsLive && g.activeInHierarchy;
+			if (parentT != null)
+				parentT.children.Remove(this);
+			else
+				g.sceneData?.roots.Remove(g);
+			parentT = p;
+			var scene = p != null ? p.go.sceneData : (g.sceneData ?? SceneManagement.SceneManager.TargetScene());
+			if (p != null)
+				p.children.Add(this);
+			else
+				scene?.roots.Add(g);
+			SetScene(scene);
+			bool isLive = g.IsLive && g.activeInHierarchy;
+			if (wasLive && !isLive)
+				Engine.Deactivate(g);
+			else if (!wasLive && isLive)
+				Engine.Activate(g);
+		}
+
+		internal void SetScene(SceneManagement.SceneData scene) {
+			go.sceneData = scene;
+			foreach (var c in children)
+				c.SetScene(scene);
+		}
+
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+
+		public int GetSiblingIndex() {
+			if (parentT != null)
+				return parentT.children.IndexOf(this);
+			return go.sceneData != null ? go.sceneData.roots.IndexOf(go) : 0;
+		}
+
+		public void SetSiblingIndex(int index) {
+			if (parentT != null)
+				Move(parentT.children, this, index);
+			else if (go.sceneData != null)
+				Move(go.sceneData.roots, go, index);
+		}
+
+		static void Move<T>(List<T> list, T item, int index) {
+			list.Remove(item);
+			list.Insert(Math.Max(0, Math.Min(index, list.Count)), item);
+		}
+
+		// Finds a child by name, or a descendant by a path such as "a/b".
+		public Transform Find(string n) {
+			var t = this;
+			foreach (var part in n.Split('/')) {
+				Transform found = null;
+				foreach (var c in t.children)
+					if (c.go.name == part) {
+						found = c;
+						break;
+					}
+				if (found == null)
+					return null;
+				t = found;
+			}
+			return t;
+		}
+
+		internal string GetPath() { return parentT == null ? go.name : parentT.GetPath() + "/" + go.name; }
+	}
+
+	public sealed class RectTransform : Transform {
+		[SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+		[SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+		[SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+		[SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
+
+		public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
+		public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
+		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+
+		// The stand-in has no layout pass: the anchored position is the local position's x and y.
+		public Vector2 anchoredPosition {
+			get { return localPosition; }
+			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+		}
+
+		public Rect rect { get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
+	}
+
+	public class UnityException : Exception {
+		public UnityException(string message) : base(message) { }
+	}
+}

@@ -1,0 +1,6 @@
+// Stand-in for UnityEngine.UI's RawImage (the Unity engine is not available here).
+namespace UnityEngine.UI;
+
+public class RawImage : Graphic {
+	public Texture texture { get; set; }
+}
