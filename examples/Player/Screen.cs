@@ -58,10 +58,7 @@ namespace Garbenex.Player {
 		// Clicks a visible button (or flips a toggle); returns an error message, or null when clicked.
 		public static string Click(string name) {
 			var s = Find(name);
-			if (!s) {
-				var hidden = UnityEngine.Object.FindObjectsOfType<Selectable>().Any(b => Named(b, name));
-				return hidden ? $"button '{name}' is not on screen" : $"no button named '{name}'";
-			}
+			if (!s) return $"no button '{name}' on screen";
 			if (s is Button b) b.onClick.Invoke();
 			else if (s is Toggle t) t.isOn = !t.isOn;
 			return null;

@@ -141,13 +141,13 @@ namespace UnityEngine {
 		}
 
 		internal void CollectInChildren(Type type, bool includeInactive, List<Component> into, bool firstOnly) {
-			if (!includeInactive && !activeInHierarchy)
-				return;
-			Collect(this, type, includeInactive, into, firstOnly);
+			// The game reads children of its hidden states, so the object searched and its
+			// ancestors may be inactive; only an inactive child is skipped.
+			Collect(this, type, includeInactive, into, firstOnly, true);
 		}
 
-		static void Collect(GameObject g, Type type, bool includeInactive, List<Component> into, bool firstOnly) {
-			if (!includeInactive && !g.activeSelfField)
+		static void Collect(GameObject g, Type type, bool includeInactive, List<Component> into, bool firstOnly, bool root = false) {
+			if (!includeInactive && !root && !g.activeSelfField)
 				return;
 			foreach (var c in g.comps)
 				if (type.IsInstanceOfType(c)) {

@@ -152,6 +152,10 @@ namespace ZalnoFen.UI {
 				if (button) {
 					button.onClick.RemoveAllListeners();
 					button.gameObject.SetActive(false);
+					var group = button.GetComponent<CanvasGroup>();
+					if (group) {
+						group.alpha = 1f;
+					}
 				}
 			}
 			livePayloads.Clear();
