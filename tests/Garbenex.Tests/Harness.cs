@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using Garbenex.Player;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -30,6 +32,41 @@ namespace Garbenex.Tests {
 			SceneManager.RegisterBuilder(name, builder);
 			SceneManager.LoadScene(name);
 			Engine.RunFrame();
+		}
+
+		/// <summary>
+		/// Starts the game as the player does and waits for the main menu.
+		/// </summary>
+		public static GarbenexStateMachine StartGame() {
+			Fresh();
+			Scenes.Start();
+			RunUntil(() => GarbenexStateMachine.Instance && GarbenexStateMachine.Instance.State == (object)GarbenexStateMachine.Instance.MainMenuState);
+			Settle();
+			return GarbenexStateMachine.Instance;
+		}
+
+		/// <summary>
+		/// Runs frames until the state machine has not been transitioning and no line has been
+		/// written for a quarter second, as the player does after each command.
+		/// </summary>
+		public static void Settle(float atLeast = 0f) {
+			int calm = 0;
+			for (float t = 0; t < 60f; t += Engine.FrameStep) {
+				Engine.RunFrame();
+				var sm = GarbenexStateMachine.Instance;
+				calm = sm && !sm.IsTransitioning && !UnityEngine.Object.FindObjectsOfType<Fungus.Writer>().Any(w => w.IsWriting) ? calm + 1 : 0;
+				if (calm >= 15 && t >= atLeast) {
+					return;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Clicks a visible button by name or label, as the player's click command does.
+		/// </summary>
+		public static void Click(string name) {
+			Assert.Null(Screen.Click(name));
+			Settle();
 		}
 
 		public static void RunUntil(Func<bool> done, float seconds = 30f) {
