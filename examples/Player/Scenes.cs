@@ -12,6 +12,7 @@ using UnityEngine.UI.Extensions;
 using UnityEngine.Video;
 using ZalnoFen;
 using ZalnoFen.Audio;
+using ZalnoFen.Serialization;
 using ZalnoFen.StateMachine.VN;
 using ZalnoFen.UI;
 using static Garbenex.Player.Build;
@@ -188,7 +189,9 @@ namespace Garbenex.Player {
 			}
 			Root("newGameRoot", "NewGame", "New Game", "OnNewGame");
 			Root("resumeRoot", "Resume", "Resume", "OnResume");
-			Root("missionSelectRoot", "MissionPicker", "Mission Picker", "OnDebugMissionPicker");
+			// Enter hides missionSelectRoot and the stagger leaves it out, so the debug picker sits beside it, shown with the button canvas.
+			Set(menu, "missionSelectRoot", Group("MissionSelectRoot", buttons.gameObject));
+			Btn("MissionPicker", buttons.gameObject, "Mission Picker", menu, "OnDebugMissionPicker");
 			Root("optionsRoot", "Options", "Options", "OnOptions");
 			Root("creditsRoot", "Credits", "Credits", "OnCredits");
 			Root("exitRoot", "Exit", "Exit", "OnExit");
@@ -216,6 +219,7 @@ namespace Garbenex.Player {
 			Make(cs, "plutoMetadata", ("header", "PLUTO"), ("body", "Pilot from the far stations. Reckless and proud, raised by Cradle's Graces."));
 			Make(cs, "saturnMetadata", ("header", "SATURN"), ("body", "Pilot from the ring yards. Precise and curious, trained by Celestial Mechanics."));
 			Anim(go, Clip("Change", 0.5f, (0.25f, "PopulateNext", 0)));
+			Add<SelectOnEnable>(go);
 			Btn("Up", go, "Next", cs, "NextChar");
 			Btn("Down", go, "Previous", cs, "PrevChar");
 			Btn("Start", go, "Start", cs, "OnStartClicked");
@@ -409,7 +413,10 @@ namespace Garbenex.Player {
 			Set(lg, "headerText", Label("Header", group));
 			Set(lg, "contentText", Label("Content", group));
 			Set(log, "logCategoryContentGroupPrefab", group);
-			Id(log, "5c1e0a51-0000-4000-8000-00000000109a");
+			// The state hides its object in Awake, before the id beside it wakes and registers, so the log's id sits on an object that stays active.
+			var logId = Add<PFUniqueId>(Obj("LogSaveId", machineRoot));
+			Set(logId, "guid", "5c1e0a51-0000-4000-8000-00000000109a");
+			Set(logId, "serializeThese", new Component[] { log });
 		}
 
 		static void Options() {
@@ -454,7 +461,7 @@ namespace Garbenex.Player {
 			}
 		}
 
-		// The say and menu dialogs sit on the game screen, so they show only while a mission plays.
+		// The say dialog sits on the game screen, so it shows only while a mission plays.
 		static void BuildDialogs(GameObject canvas) {
 			var say = Obj("SayDialog", canvas);
 			Add<CanvasGroup>(say);
@@ -466,7 +473,11 @@ namespace Garbenex.Player {
 			Set(sd, "storyText", Label("StoryText", say));
 			Set(sd, "continueButton", Btn("Next", say, "Next"));
 			parts.Add(sd);
+		}
 
+		// The menu dialog belongs to each mission scene (it reads its own scene's name), so leaving a mission takes
+		// its pending options with it.
+		static void BuildMenuDialog(GameObject canvas) {
 			var menu = Obj("MenuDialog", canvas);
 			var md = Add<GarbenexMenuDialog>(menu);
 			for (int i = 1; i <= 4; i++) {
@@ -492,7 +503,6 @@ namespace Garbenex.Player {
 			Add<CanvasGroup>(tagline.gameObject);
 			Set(md, "resultFactionTagline", tagline);
 			Id(md, "5c1e0a51-0000-4000-8000-00000000103d");
-			parts.Add(md);
 		}
 
 		static void BuildSystems() {

@@ -19,7 +19,14 @@ namespace Garbenex.Player {
 		}
 
 		public static bool Clickable(Selectable s) {
-			return Visible(s) && s.IsInteractable();
+			return Visible(s) && s.IsInteractable() && !Covered(s);
+		}
+
+		// A mission scene lies under the GlobalUI screens: its buttons take clicks only while the game screen is up.
+		static bool Covered(Component c) {
+			var game = ZalnoFen.GameScene.Instance;
+			var sm = GarbenexStateMachine.Instance;
+			return game && sm && c.gameObject.scene == game.gameObject.scene && sm.State != (object)sm.GameState;
 		}
 
 		public static IEnumerable<Text> Texts() {

@@ -44,10 +44,6 @@ namespace Garbenex {
             get { return Alpha >= 1.0f; }
         }
 
-        public bool RunningInTransition {
-            get { return running != null && to >= 1.0f; }
-        }
-
         public bool RunningOutTransition {
             get { return running != null && to <= 0.0f; }
         }

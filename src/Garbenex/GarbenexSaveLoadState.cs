@@ -26,10 +26,11 @@ namespace Garbenex {
         [SerializeField] private Button[] slotButtons = new Button[0];
         [SerializeField] private string slotNamePrefix = "slot";
         /// <summary>
-        /// The save the menu dialog writes whenever a choice appears; it can be loaded, not saved to.
+        /// The game scene's save on quit, which the menu dialog also writes whenever a choice
+        /// appears; it can be loaded, not saved to.
         /// </summary>
         [SerializeField] private Button autosaveButton;
-        [SerializeField] private string autosaveName = "autosave";
+        [SerializeField] private string autosaveName = "auto";
 
         private DataMode mode = DataMode.Load;
         private IAsyncState returnState;
@@ -82,13 +83,21 @@ namespace Garbenex {
             }
             SetMessage(string.Empty);
 
+            // Load lists only the slots that hold a save.
             for (int i = 0; i < slotButtons.Length; ++i) {
+                if (slotButtons[i]) {
+                    slotButtons[i].gameObject.SetActive(mode == DataMode.Save || HasSave(GetSlotName(i)));
+                }
                 SetSlotLabel(slotButtons[i], (i + 1) + ". ", GetSlotName(i));
             }
             if (autosaveButton) {
-                autosaveButton.gameObject.SetActive(mode == DataMode.Load);
+                autosaveButton.gameObject.SetActive(mode == DataMode.Load && HasSave(autosaveName));
                 SetSlotLabel(autosaveButton, "AUTO. ", autosaveName);
             }
+        }
+
+        private static bool HasSave(string saveName) {
+            return SaveDepot.Instance && SaveDepot.Instance.HasSave(saveName);
         }
 
         private void SetSlotLabel(Button button, string prefix, string saveName) {

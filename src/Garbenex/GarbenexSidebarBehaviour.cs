@@ -10,11 +10,12 @@ namespace Garbenex {
     [RequireComponent(typeof(CanvasGroup))]
     public class GarbenexSidebarBehaviour : MonoBehaviour {
 
+        /// <summary>
+        /// Shows or hides the sidebar object. Its CanvasGroup is left alone, so a hold set there
+        /// (the alignment results) outlasts the screen's enter.
+        /// </summary>
         public void SetVisibility(bool visible) {
-            var group = GetComponent<CanvasGroup>();
-            group.alpha = visible ? 1.0f : 0.0f;
-            group.interactable = visible;
-            group.blocksRaycasts = visible;
+            gameObject.SetActive(visible);
         }
 
         public void OnMailClicked() {

@@ -4,12 +4,10 @@ using UnityEngine;
 namespace Garbenex {
     /// <summary>
     /// Gives every PerCharacterUIBehaviour below it the look of the chosen character, or the
-    /// neutral look while overrides are suppressed. It applies when enabled, when the setting
-    /// changes and whenever the chosen character changes.
+    /// neutral look while overrides are suppressed. It applies whenever the setting is set.
     /// </summary>
     public class PerCharacterUIOverrideBehaviour : MonoBehaviour {
         private bool suppressPerCharacterOverrides;
-        private GarbenexCharacter? appliedCharacter;
 
         public bool SuppressPerCharacterOverrides {
             get {
@@ -17,16 +15,6 @@ namespace Garbenex {
             }
             set {
                 suppressPerCharacterOverrides = value;
-                Apply();
-            }
-        }
-
-        protected virtual void OnEnable() {
-            Apply();
-        }
-
-        protected virtual void Update() {
-            if (appliedCharacter != TargetCharacter) {
                 Apply();
             }
         }
@@ -40,12 +28,11 @@ namespace Garbenex {
             }
         }
 
-        public void Apply() {
+        private void Apply() {
             var character = TargetCharacter;
             foreach (var behaviour in GetComponentsInChildren<PerCharacterUIBehaviour>(true)) {
                 behaviour.ApplyForCharacter(character);
             }
-            appliedCharacter = character;
         }
     }
 }

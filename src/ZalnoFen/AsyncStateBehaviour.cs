@@ -44,7 +44,8 @@ public class AsyncStateBehaviour : MonoBehaviour, IAsyncState {
 	}
 
 	public virtual IEnumerator Exit(IAsyncState newState) {
-		DisableInteraction();
+		// Only hides: the game state keeps its interaction for a return from options or the log,
+		// whose Enter does not enable it again.
 		gameObject.SetActive(false);
 		yield break;
 	}

@@ -1,14 +1,12 @@
 using System.Collections.Generic;
-using System.Globalization;
 using MoonSharp.Interpreter;
 using UnityEngine;
 
 namespace ZalnoFen
 {
 	/// <summary>
-	/// Key/value store shared by every flowchart, kept in a Lua table. Lua sees the table as the
-	/// global "store" and this object as "luastore", so scripts can call its public methods.
-	/// Getters return the default for a missing key or a value of another type.
+	/// Key/value store shared by every flowchart, kept in a Lua table. Getters return the default
+	/// for a missing key or a value of another type.
 	/// </summary>
 	public class GlobalLuaStore : Fungus.LuaStore
 	{
@@ -19,7 +17,6 @@ namespace ZalnoFen
 			get { return instance ? instance : (instance = FindObjectOfType<GlobalLuaStore>()); }
 		}
 
-		private Script script;
 		private Table values;
 
 		protected virtual void Awake()
@@ -47,14 +44,9 @@ namespace ZalnoFen
 				return false;
 			}
 
-			script = new Script(CoreModules.Preset_SoftSandbox);
-			values = new Table(script);
-			script.Globals["store"] = values;
-			if (!UserData.IsTypeRegistered(GetType()))
-			{
-				UserData.RegisterType(GetType());
-			}
-			script.Globals["luastore"] = UserData.Create(this);
+			// No Script is needed for a table; making one would have MoonSharp look for Unity's
+			// asset loader, which the engine stand-in does not have.
+			values = new Table(null);
 			return true;
 		}
 
@@ -65,15 +57,6 @@ namespace ZalnoFen
 				Init();
 				return values;
 			}
-		}
-
-		/// <summary>
-		/// Runs Lua code with the store in scope.
-		/// </summary>
-		public DynValue DoString(string code)
-		{
-			Init();
-			return script.DoString(code);
 		}
 
 		public IEnumerable<string> Keys
@@ -115,16 +98,7 @@ namespace ZalnoFen
 		public string GetString(string key, string defaultValue)
 		{
 			var value = Values.Get(key);
-			switch (value.Type)
-			{
-				case DataType.String:
-					return value.String;
-				case DataType.Number:
-					return value.Number.ToString(CultureInfo.InvariantCulture);
-				case DataType.Boolean:
-					return value.Boolean ? "true" : "false";
-			}
-			return defaultValue;
+			return value.Type == DataType.String ? value.String : defaultValue;
 		}
 
 		public void SetString(string key, string value)
@@ -135,16 +109,7 @@ namespace ZalnoFen
 		public int GetInt(string key, int defaultValue)
 		{
 			var value = Values.Get(key);
-			if (value.Type == DataType.Number)
-			{
-				return (int)value.Number;
-			}
-			int parsed;
-			if (value.Type == DataType.String && int.TryParse(value.String, NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed))
-			{
-				return parsed;
-			}
-			return defaultValue;
+			return value.Type == DataType.Number ? (int)value.Number : defaultValue;
 		}
 
 		public void SetInt(string key, int value)

@@ -27,52 +27,9 @@ namespace Fungus {
 			setSayDialog = sayDialog;
 		}
 
-		public override void OnEnter() {
-			if (!showAlways && executionCount >= showCount) {
-				Continue();
-				return;
-			}
-			executionCount++;
-
-			if (character != null && character.SetSayDialog != null) {
-				SayDialog.ActiveSayDialog = character.SetSayDialog;
-			}
-			if (setSayDialog != null) {
-				SayDialog.ActiveSayDialog = setSayDialog;
-			}
-			var sayDialog = SayDialog.GetSayDialog();
-			if (sayDialog == null) {
-				Continue();
-				return;
-			}
-
-			sayDialog.SetActive(true);
-			sayDialog.SetCharacter(character);
-			sayDialog.SetCharacterImage(portrait);
-
-			var content = storyText;
-			foreach (var customTag in CustomTag.activeCustomTags) {
-				if (!string.IsNullOrEmpty(customTag.TagStartSymbol)) {
-					content = content.Replace(customTag.TagStartSymbol, customTag.ReplaceTagStartWith);
-				}
-				if (!string.IsNullOrEmpty(customTag.TagEndSymbol)) {
-					content = content.Replace(customTag.TagEndSymbol, customTag.ReplaceTagEndWith);
-				}
-			}
-			var flowchart = GetFlowchart();
-			if (flowchart != null) {
-				content = flowchart.SubstituteVariables(content);
-			}
-			sayDialog.Say(content, !extendPrevious, waitForClick, fadeWhenDone, stopVoiceover, voiceOverClip, Continue);
-		}
-
 		public override string GetSummary() {
 			var speaker = character != null ? character.NameText + ": " : string.Empty;
 			return speaker + "\"" + storyText + "\"";
-		}
-
-		public override Color GetButtonColor() {
-			return new Color32(184, 210, 235, 255);
 		}
 
 		public override void OnReset() {

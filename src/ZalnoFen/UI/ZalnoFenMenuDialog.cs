@@ -11,13 +11,13 @@ namespace ZalnoFen.UI {
 	/// <summary>
 	/// Choice menu that keeps a payload for every option on screen, so a save can hold an open menu
 	/// and a load can rebuild it (Restore, then DeferredRestore in the subclass). Each option takes the
-	/// first hidden cached button. When options have been added the menu saves itself to the autosave
-	/// at the end of the frame, unless SuppressSave is set.
+	/// first hidden cached button. When options have been added the menu saves itself to the game's
+	/// autosave ("auto", as GameScene writes on quit) at the end of the frame, unless SuppressSave is set.
 	/// </summary>
 	[RequireComponent(typeof(CanvasGroup))]
 	public abstract class ZalnoFenMenuDialog<T> : MenuDialog where T : OptionPayload {
 		[SerializeField]
-		protected string autosaveName = "autosave";
+		protected string autosaveName = "auto";
 
 		protected bool buttonClicked;
 		protected List<T> livePayloads = new List<T>();
