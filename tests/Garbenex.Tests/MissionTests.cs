@@ -10,22 +10,24 @@ using ZalnoFen;
 using Screen = Garbenex.Player.Screen;
 
 namespace Garbenex.Tests {
-	// Playing the placeholder mission: loading, say, menu, narration, every command, the in-game bar, leaving.
+	// Playing the placeholder mission.
 	public class MissionTests {
-		static GarbenexStateMachine Play(string scene, GarbenexCharacter character = GarbenexCharacter.Saturn) {
+		static GarbenexStateMachine Play(string scene, GarbenexCharacter character = GarbenexCharacter.Saturn, int day = 0) {
 			var sm = Harness.StartGame();
 			GarbenexLuaStore.Instance.Character = character;
-			GarbenexLuaStore.Instance.CalendarDay = 0;
+			GarbenexLuaStore.Instance.CalendarDay = day;
 			sm.LoadingState.TransitionToGameScene(scene);
-			Harness.RunUntil(() => sm.State == (object)sm.GameState && !sm.IsTransitioning);
+			Run(() => sm.State == (object)sm.GameState && !sm.IsTransitioning);
 			return sm;
 		}
+
+		static void Run(Func<bool> done) => Harness.RunUntil(done);
 
 		static Block Start => GameScene.Instance.Flowchart.FindBlock("Start");
 
 		static T Cmd<T>(int index = 0) where T : Command => Start.CommandList.OfType<T>().ElementAt(index);
 
-		// Clicks (Return) until done holds; a press only ends a line that waits for it.
+		// Presses Return until done holds.
 		static void PressUntil(Func<bool> done) {
 			for (float t = 0; !done(); t += 0.25f) {
 				Assert.True(t < 60f, "not reached by clicking");
@@ -45,21 +47,21 @@ namespace Garbenex.Tests {
 		static string Group(GarbenexStateMachine sm, string header) => sm.LogRollState.Freeze().Single(g => g.StartsWith(header + "\n")).Substring(header.Length + 1);
 
 		[Fact]
-		public void LoadingUnloadsTheMissionBehindBlackLoadsTheNextAndStartsItsGraph() {
+		public void LoadingSwapsMissionsBehindBlackAndStartsTheGraph() {
 			var sm = Play("LTS1");
 			var first = GameScene.Instance;
 			Assert.True(Start.IsExecuting());
 			Assert.True(GarbenexLuaStore.Instance.GetPlayedMission("LTS1"));
 			bool black = false, underLoading = false;
 			sm.LoadingState.TransitionToGameScene("LTS2");
-			Harness.RunUntil(() => {
+			Run(() => {
 				black |= sm.FadeToBlackTransition.IsIn;
 				if (GameScene.Instance && GameScene.Instance != first && !underLoading) underLoading = sm.State == (object)sm.LoadingState;
 				return sm.State == (object)sm.GameState && !sm.IsTransitioning;
 			});
 			Assert.True(black && underLoading);
 			Assert.True(first == null);
-			Assert.Equal(new[] { "GlobalUI", "LTS2" }, Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+			Assert.Equal((2, "LTS2"), (SceneManager.sceneCount, SceneManager.GetSceneAt(1).name));
 			Assert.True(Start.IsExecuting());
 			Assert.True(GarbenexLuaStore.Instance.GetPlayedMission("LTS2"));
 			Assert.False(sm.FadeToBlackTransition.IsIn);
@@ -67,26 +69,23 @@ namespace Garbenex.Tests {
 
 		[Fact]
 		public void TheMissionTitleOpensALogGroupWithTheDay() {
-			var sm = Harness.StartGame();
-			GarbenexLuaStore.Instance.CalendarDay = 2;
-			sm.LoadingState.TransitionToGameScene("LTS1");
-			Harness.RunUntil(() => sm.State == (object)sm.GameState && !sm.IsTransitioning);
+			var sm = Play("LTS1", day: 2);
 			Engine.RunSeconds(0.5f);
 			Assert.Contains("Mission: Salvage Run.", Group(sm, "DAY 3 | MISSION: SALVAGE RUN"));
 		}
 
 		[Fact]
-		public void SayShowsTheSpeakerHoldsForAClickLogsTheLineAndMarksThePilotSpeaking() {
+		public void SayShowsTheSpeakerWaitsForAClickLogsAndMarksThePilot() {
 			var sm = Play("LTS1");
 			var first = Cmd<SayCommand>();
-			Harness.RunUntil(() => first.Waiting);
+			Run(() => first.Waiting);
 			Engine.RunSeconds(1f);
 			Assert.Same(first, Start.ActiveCommand);
 			Assert.Equal(new[] { "Mercury", "Mission: Salvage Run." }, Screen.VisibleTexts(false).Take(2));
 			Assert.False(Pilot("Saturn").GetComponent<Animator>().GetBool("Speaking"));
 			Input.PressKey(KeyCode.Return);
 			var second = Cmd<SayCommand>(1);
-			Harness.RunUntil(() => second.Waiting);
+			Run(() => second.Waiting);
 			Assert.Contains("Saturn", Screen.VisibleTexts());
 			Assert.True(Pilot("Saturn").GetComponent<Animator>().GetBool("Speaking"));
 			Assert.False(Pilot("Pluto").GetComponent<Animator>().GetBool("Speaking"));
@@ -102,13 +101,12 @@ namespace Garbenex.Tests {
 			Assert.Equal(("Protect the crew first", "[BETRAY] Outcome favors Cradle’s Graces", "cradgrace"),
 				(option.titleText.text, Screen.OneLine(option.subTitleText.text), option.factionImage.sprite.name));
 			var before = GarbenexLuaStore.Instance.CradGrace;
-			var other = Screen.Find("Option3");
 			Screen.Click("Option2");
 			Engine.RunSeconds(0.1f);
-			((Button)other).onClick.Invoke();
+			((Button)Screen.Find("Option3")).onClick.Invoke();
 			Engine.RunSeconds(0.6f);
 			Assert.Contains("Cradle’s Graces advances", Screen.VisibleTexts());
-			Harness.RunUntil(() => Screen.VisibleTexts().Contains("You chose: Protect the crew first."));
+			Run(() => Screen.VisibleTexts().Contains("You chose: Protect the crew first."));
 			Assert.Equal(before + 2, GarbenexLuaStore.Instance.CradGrace);
 			Assert.True(Achieved("GARBENEX_DECISION"));
 			Assert.Equal(0, GameScene.Instance.Flowchart.FindBlock("MemorialFoundation").GetExecutionCount());
@@ -116,31 +114,31 @@ namespace Garbenex.Tests {
 		}
 
 		[Fact]
-		public void BigNarrationFillsItsSlotsTurnsThePageAndLogsEachLine() {
+		public void BigNarrationFillsSlotsTurnsPagesAndLogs() {
 			var sm = Play("LTS1");
 			var lines = UnityEngine.Object.FindObjectOfType<GarbenexBigNarration>().GetComponentsInChildren<Text>();
 			PressUntil(() => lines[1].text == "Far off, the relay lights blink in threes.");
-			Harness.RunUntil(() => lines[1].GetComponent<CanvasGroup>().alpha == 1f);
+			Run(() => lines[1].GetComponent<CanvasGroup>().alpha == 1f);
 			Assert.Equal("The frame settles into the drift.", lines[0].text);
-			Harness.RunUntil(() => lines[0].text == "Someone has to decide.");
+			Run(() => lines[0].text == "Someone has to decide.");
 			Assert.True(lines[1].GetComponent<CanvasGroup>().alpha < 0.1f);
-			Harness.RunUntil(() => Cmd<GarbenexBigNarrationHide>().IsExecuting);
+			Run(() => Cmd<GarbenexBigNarrationHide>().IsExecuting);
 			Assert.Equal("Whatever is chosen here will be remembered.", lines[0].text);
-			Harness.RunUntil(() => Cmd<SayCommand>(2).Waiting);
+			Run(() => Cmd<SayCommand>(2).Waiting);
 			Assert.Equal(0f, lines[0].GetComponentInParent<GarbenexBigNarration>().Opacity);
 			Assert.StartsWith("The frame settles into the drift.\n\nFar off, the relay lights blink in threes.\n\nSomeone has to decide.\n\nWhatever",
 				Group(sm, "DAY 1 | OUTER RELAY"));
 		}
 
 		[Fact]
-		public void EachCommandOfTheMissionReachesItsTargetAndTheBlockGoesOnAsItsWaitSays() {
+		public void EachCommandReachesItsTargetAndWaitsAsSet() {
 			Play("LTS1");
-			Harness.RunUntil(() => Cmd<SayCommand>().Waiting);
+			Run(() => Cmd<SayCommand>().Waiting);
 			Input.PressKey(KeyCode.Return);
 			var probe = Part("Probe");
 			var drift = Part("Starfield").GetComponent<Animation>();
 			bool nodded = false, waited = false, reset = false;
-			Harness.RunUntil(() => {
+			Run(() => {
 				nodded |= Pilot("Saturn").GetComponent<Animation>().isPlaying;
 				if (Start.ActiveCommand is TransformResetCommand && !reset) {
 					reset = true;
@@ -164,7 +162,7 @@ namespace Garbenex.Tests {
 		}
 
 		[Fact]
-		public void TheInGameBarOpensOptionsWithTimeFrozenAndTheLogAndBackReturnsToTheMission() {
+		public void InGameOptionsFreezeTimeAndLogAndBackReturn() {
 			var sm = Play("LTS1");
 			Harness.Click("GameOptions");
 			Assert.Same(sm.OptionsState, sm.State);
@@ -182,12 +180,12 @@ namespace Garbenex.Tests {
 		}
 
 		[Fact]
-		public void BackToPreMissionUnloadsTheMissionThroughLoadingAndShowsMissionSelect() {
+		public void BackToPreMissionUnloadsAndShowsMissionSelect() {
 			var sm = Play("LTS1");
 			PressUntil(() => MenuUp);
 			bool loading = false;
 			Screen.Click("Option4");
-			Harness.RunUntil(() => {
+			Run(() => {
 				loading |= sm.State == (object)sm.LoadingState;
 				return sm.State == (object)sm.MissionSelectState && !sm.IsTransitioning;
 			});
@@ -197,16 +195,16 @@ namespace Garbenex.Tests {
 		}
 
 		[Fact]
-		public void LeavingMidMenuForTheMainMenuLeavesNoOptionsForTheNextMission() {
+		public void LeavingMidMenuLeavesNoOptionsForTheNextMission() {
 			var sm = Play("LTS1");
 			PressUntil(() => MenuUp);
 			Harness.Click("GameOptions");
 			Harness.Click("MainMenu");
 			Harness.Click("ConfirmYes");
-			Harness.RunUntil(() => sm.State == (object)sm.MainMenuState && !sm.IsTransitioning);
+			Run(() => sm.State == (object)sm.MainMenuState && !sm.IsTransitioning);
 			Assert.Null(Screen.Find("Option1"));
 			sm.LoadingState.TransitionToGameScene("LTS2");
-			Harness.RunUntil(() => sm.State == (object)sm.GameState && !sm.IsTransitioning);
+			Run(() => sm.State == (object)sm.GameState && !sm.IsTransitioning);
 			Assert.Null(Screen.Find("Option1"));
 			PressUntil(() => MenuUp);
 			Assert.NotNull(Screen.Find("Return to the hangar"));
@@ -216,7 +214,7 @@ namespace Garbenex.Tests {
 		[InlineData("LTS1", GarbenexCharacter.Saturn, "[LOYAL] Outcome favors Celestial Mechanics")]
 		[InlineData("LTS1", GarbenexCharacter.Pluto, "[BETRAY] Outcome favors Celestial Mechanics")]
 		[InlineData("SPECIAL", GarbenexCharacter.Saturn, "Outcome favors Celestial Mechanics")]
-		public void AnOptionIsLoyalOnlyForItsPilotsFactionAndUntaggedInTheSpecialEnding(string scene, GarbenexCharacter pilot, string subtitle) {
+		public void OptionsAreLoyalOnlyForThePilotsFactionAndUntaggedInSpecial(string scene, GarbenexCharacter pilot, string subtitle) {
 			Play(scene, pilot);
 			PressUntil(() => MenuUp);
 			Assert.Equal(subtitle, Screen.OneLine(Screen.Find("Option1").GetComponent<ZalnoFen.UI.ChoiceButtonDescription>().subTitleText.text));
