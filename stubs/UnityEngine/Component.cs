@@ -7,7 +7,7 @@ namespace UnityEngine {
 		[NonSerialized] internal GameObject go;
 		[NonSerialized] internal bool awoken;
 		[NonSerialized] internal bool enableSent;
-		[NonSerialized] internal bool started;
+		[NonSerialized] internal bool startSent;
 
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go != null ? go.transform : null; } }

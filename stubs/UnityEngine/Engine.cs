@@ -27,13 +27,13 @@ namespace UnityEngine {
 				Input.Advance();
 				phase = Phase.Start;
 				foreach (var c in LiveComponents())
-					if (!c.started && c.awoken && c.enableSent && IsRunning(c)) {
-						c.started = true;
+					if (!c.startSent && c.awoken && c.enableSent && IsRunning(c)) {
+						c.startSent = true;
 						Send(c, Messages.Of(c).Start);
 					}
 				phase = Phase.Update;
 				foreach (var c in LiveComponents())
-					if (c.started && IsRunning(c))
+					if (c.startSent && IsRunning(c))
 						Send(c, Messages.Of(c).Update);
 				phase = Phase.Coroutines;
 				Coroutines.ResumeAfterUpdate();
@@ -42,7 +42,7 @@ namespace UnityEngine {
 						c.EngineTick();
 				phase = Phase.LateUpdate;
 				foreach (var c in LiveComponents())
-					if (c.started && IsRunning(c))
+					if (c.startSent && IsRunning(c))
 						Send(c, Messages.Of(c).LateUpdate);
 				try {
 					FrameTick?.Invoke();
