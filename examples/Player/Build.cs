@@ -37,13 +37,7 @@ namespace Garbenex.Player {
 
 		// Sets a serialized field, private or inherited, as the inspector would.
 		public static void Set(object target, string field, object value) {
-			var f = Field(target.GetType(), field);
-			if (value != null && f.FieldType.IsArray && value is Array a && a.GetType() != f.FieldType) {
-				var typed = Array.CreateInstance(f.FieldType.GetElementType(), a.Length);
-				Array.Copy(a, typed, a.Length);
-				value = typed;
-			}
-			f.SetValue(target, value);
+			Field(target.GetType(), field).SetValue(target, value);
 		}
 
 		public static T Get<T>(object target, string field) {
@@ -51,16 +45,15 @@ namespace Garbenex.Player {
 		}
 
 		// Creates the serialized object a field holds (a nested [Serializable] class) and sets it.
-		public static object Make(object target, string field, params (string name, object value)[] values) {
+		public static void Make(object target, string field, params (string name, object value)[] values) {
 			var f = Field(target.GetType(), field);
 			var o = Activator.CreateInstance(f.FieldType, true);
 			foreach (var (name, value) in values) Set(o, name, value);
 			f.SetValue(target, o);
-			return o;
 		}
 
-		public static object New(Type type, params (string name, object value)[] values) {
-			var o = Activator.CreateInstance(type, true);
+		public static T New<T>(params (string name, object value)[] values) {
+			var o = (T)Activator.CreateInstance(typeof(T), true);
 			foreach (var (name, value) in values) Set(o, name, value);
 			return o;
 		}
@@ -136,22 +129,8 @@ namespace Garbenex.Player {
 			return AudioClip.Create(name, (int)(44100 * seconds), 2, 44100, false);
 		}
 
-		static string textRoot;
-
-		// The text assets ship in src/Garbenex/Text, copied next to the player (or found from the source tree).
-		public static string TextRoot {
-			get {
-				if (textRoot != null) return textRoot;
-				var here = Path.Combine(AppContext.BaseDirectory, "Text");
-				if (Directory.Exists(here)) return textRoot = here;
-				for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent) {
-					var p = Path.Combine(d.FullName, "src", "Garbenex", "Text");
-					if (Directory.Exists(p)) return textRoot = p;
-				}
-				throw new DirectoryNotFoundException("src/Garbenex/Text");
-			}
-			set { textRoot = value; }
-		}
+		// The text assets ship in src/Garbenex/Text, copied next to the player.
+		public static readonly string TextRoot = Path.Combine(AppContext.BaseDirectory, "Text");
 
 		public static TextAsset Asset(string name, string file) {
 			return new TextAsset(File.ReadAllText(Path.Combine(TextRoot, file))) { name = name };

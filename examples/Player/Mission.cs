@@ -41,12 +41,6 @@ namespace Garbenex.Player {
 			Id(scene, "mission-" + name.ToLowerInvariant(), false);
 			var fitter = Obj("AspectFitter", root);
 			Set(scene, "aspectFitterRoot", fitter);
-			Set(scene, "spriteRoot", Obj("Sprites", root));
-			foreach (var slot in new[] { "ulRoot", "llRoot", "urRoot", "lrRoot", "centerRoot", "ltRoot", "plutoRoot", "saturnRoot",
-				"europaRoot", "marsRoot", "mercuryRoot", "hallimedeRoot", "iapetusRoot" }) {
-				Set(scene, slot, Obj(slot, fitter, false).transform);
-			}
-			Img("Background", root);
 			BuildMenuDialog(root);
 
 			var flowchart = Add<Flowchart>(Obj("Flowchart"));
@@ -57,7 +51,7 @@ namespace Garbenex.Player {
 			var start = flowchart.AddBlock("Start");
 			start.AddEventHandler<MessageReceived>().message = "StartZalnofenGraph";
 			Say(start, ending ? $"The end of the voyage: {name}." : $"Mission: {title}.", speaker: Speaker(root, "Mercury"));
-			Stage(start, scene, root, mission.location ?? name);
+			Stage(start, fitter, root, mission.location ?? name);
 			Say(start, mission.description ?? "The pilot checks the frame and waits for orders.", speaker: Speaker(root, "Saturn"));
 			Narration(start, root, mission.location ?? name);
 			Say(start, "Three voices on the channel, three plans. Choose.");
@@ -93,12 +87,11 @@ namespace Garbenex.Player {
 			return c;
 		}
 
-		// The stage: three pilots in their slots, a HUD line, a slash, a drifting starfield, a probe, a nebula sprite and
-		// a comms feed, each driven once by one of the game's commands before the pilot speaks.
-		static void Stage(Block start, GarbenexGameScene scene, GameObject root, string location) {
-			PilotActor Pilot(string slot) {
-				var go = Get<RectTransform>(scene, slot).gameObject;
-				go.name = slot switch { "saturnRoot" => "Saturn", "plutoRoot" => "Pluto", _ => "Luna-Terra" };
+		// The stage: three pilots (inactive under the aspect fitter, which the scene wakes), a HUD line, a slash, a drifting
+		// starfield, a probe, a nebula sprite and a comms feed, each driven once by one of the game's commands before the pilot speaks.
+		static void Stage(Block start, GameObject fitter, GameObject root, string location) {
+			PilotActor Pilot(string name) {
+				var go = Obj(name, fitter, false);
 				Add<Animator>(go);
 				Anim(go, Clip("Nod", 0.5f));
 				var pilot = Add<PilotActor>(go);
@@ -108,9 +101,9 @@ namespace Garbenex.Player {
 				Set(pilot, "defaultSprite", Blank(go.name.ToLowerInvariant()));
 				return pilot;
 			}
-			var saturn = Pilot("saturnRoot");
-			var pluto = Pilot("plutoRoot");
-			Pilot("ltRoot");
+			var saturn = Pilot("Saturn");
+			var pluto = Pilot("Pluto");
+			Pilot("Luna-Terra");
 			var hud = Label("Location", root);
 			var slash = Img("Slash", root).gameObject;
 			Add<UnityEngine.UI.Extensions.Gradient2>(slash);
@@ -118,7 +111,7 @@ namespace Garbenex.Player {
 			Anim(starfield, Clip("Drift", 1f));
 			var probe = Img("Probe", root).gameObject;
 			probe.transform.localPosition = new Vector3(120f, 40f, -5f);
-			var nebula = Add<SpriteRenderer>(Obj("Nebula", Get<GameObject>(scene, "spriteRoot")));
+			var nebula = Add<SpriteRenderer>(Obj("Nebula", root));
 			var comms = Add<RollingText>(Obj("Comms", root));
 			Set(comms, "contentTransform", Obj("Lines", comms.gameObject).transform);
 

@@ -37,7 +37,7 @@ namespace Garbenex.Player {
 		public int Run() {
 			Scenes.Register();
 			Frames(() => SceneManager.LoadScene(Scenes.GlobalUI));
-			Settle(0f);
+			Settle();
 			Report();
 			string line;
 			while (!Engine.QuitRequested && (line = input.ReadLine()) != null) {
@@ -105,7 +105,7 @@ namespace Garbenex.Player {
 				return;
 			}
 			Run(seconds);
-			Settle(0f);
+			Settle();
 			Report();
 		}
 
@@ -152,7 +152,7 @@ namespace Garbenex.Player {
 		}
 
 		// Runs frames until the state machine is settled: no transition for CalmFrames frames.
-		public void Settle(float atLeast) {
+		void Settle() {
 			int calm = 0;
 			float t = 0f;
 			while (!Engine.QuitRequested && t < MaxSettleSeconds) {
@@ -160,7 +160,7 @@ namespace Garbenex.Player {
 				t += Engine.FrameStep;
 				var sm = GarbenexStateMachine.Instance;
 				calm = sm && !sm.IsTransitioning && !UnityEngine.Object.FindObjectsOfType<Fungus.Writer>().Any(w => w.IsWriting) ? calm + 1 : 0;
-				if (calm >= CalmFrames && t >= atLeast) break;
+				if (calm >= CalmFrames) break;
 			}
 		}
 

@@ -33,7 +33,6 @@ namespace Garbenex.Player {
 			SceneManager.LoadScene(GlobalUI);
 		}
 
-		public static GarbenexPrefaceDisplayState PrefaceState { get; private set; }
 		static GameObject machineRoot;
 		static LegacyImageCharacterActor backgrounds;
 		static readonly List<Component> parts = new List<Component>();
@@ -102,18 +101,17 @@ namespace Garbenex.Player {
 			BuildSystems();
 			Set(machine, "initialState", parts.OfType<TitleCardState>().First());
 			Set(machine, "mainMenuState", parts.OfType<GarbenexMainMenuState>().First());
-			WireByType(machine, parts);
-			foreach (var p in parts.OfType<MonoBehaviour>()) WireByType(p, parts);
+			WireByType(machine);
 		}
 
-		// The inspector wiring of the state machine and the singletons: each empty reference field gets the one part of its type.
-		static void WireByType(object target, List<Component> parts) {
+		// The inspector wiring of the state machine: each empty reference field gets the one part of its type.
+		static void WireByType(object target) {
 			for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
 				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
 					| System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)) {
 					if (!typeof(Component).IsAssignableFrom(f.FieldType) || f.GetValue(target) as UnityEngine.Object) continue;
 					if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
-					var fits = parts.Where(p => f.FieldType.IsInstanceOfType(p) && !ReferenceEquals(p, target)).ToList();
+					var fits = parts.Where(p => f.FieldType.IsInstanceOfType(p)).ToList();
 					if (fits.Count == 1) f.SetValue(target, fits[0]);
 				}
 			}
@@ -125,7 +123,6 @@ namespace Garbenex.Player {
 			Label("Studio", title.gameObject, "ZALNOFEN presents");
 			MainMenu();
 			var trailer = State<GarbenexTrailerState>("Trailer");
-			Set(trailer, "videoPlaybackImage", Child<RawImage>("Video", trailer.gameObject));
 			var video = Add<VideoPlayer>(trailer.gameObject);
 			video.length = 20.0;
 			Set(trailer, "videoPlayer", video);
@@ -145,7 +142,6 @@ namespace Garbenex.Player {
 			Btn("GameLog", bar, "Log", bridge, "OnLogClicked");
 			Preface();
 			var day = State<GarbenexDayChangeState>("DayChange");
-			Set(day, "rootGroup", day.GetComponent<CanvasGroup>());
 			Set(day, "border", Img("Border", day.gameObject));
 			Set(day, "textLabel", Label("Day", day.gameObject));
 			MissionSelect();
@@ -203,16 +199,12 @@ namespace Garbenex.Player {
 			Label("Title", go, "SELECT PILOT");
 			Set(cs, "detailHeader", Label("DetailHeader", go));
 			Set(cs, "detailsText", Label("Details", go));
-			var text = Obj("TextRoot", go);
-			Set(cs, "textRoot", text.transform);
-			Set(cs, "topCharText", Label("Top", text));
-			Set(cs, "activeCharText", Label("Active", text));
-			Set(cs, "bottomCharText", Label("Bottom", text));
-			var images = Obj("ImageRoot", go);
-			Set(cs, "imageRoot", images.transform);
-			Set(cs, "saturnImage", Img("Saturn", images));
-			Set(cs, "plutoImage", Img("Pluto", images));
-			Set(cs, "ltImage", Img("LunaTerra", images));
+			Set(cs, "topCharText", Label("Top", go));
+			Set(cs, "activeCharText", Label("Active", go));
+			Set(cs, "bottomCharText", Label("Bottom", go));
+			Set(cs, "saturnImage", Img("Saturn", go));
+			Set(cs, "plutoImage", Img("Pluto", go));
+			Set(cs, "ltImage", Img("LunaTerra", go));
 			Set(cs, "upArrow", Child<UIPolygon>("UpArrow", go));
 			Set(cs, "downArrow", Child<UIPolygon>("DownArrow", go));
 			Make(cs, "ltMetadata", ("header", "LUNA-TERRA"), ("body", "Pilot from the inner colonies. Steady under fire, loyal to the Memorial Foundation."));
@@ -238,7 +230,6 @@ namespace Garbenex.Player {
 			Root("ltRoot", "BootSplashStartupLT", "LUNA-TERRA FRAME: SYSTEMS ONLINE");
 			Root("plutoRoot", "BootSplashStartupPluto", "PLUTO FRAME: SYSTEMS ONLINE");
 			Root("saturnRoot", "BootSplashStartupSaturn", "SATURN FRAME: SYSTEMS ONLINE");
-			foreach (var sfx in new[] { "sfx02", "sfx03", "sfx04", "sfx19", "sfx22" }) Set(splash, sfx, Sound(sfx));
 		}
 
 		// A chat or boot line: the speaker tag and the line, as RollingText fills them.
@@ -256,7 +247,7 @@ namespace Garbenex.Player {
 			Set(text, "contentTransform", Obj("Lines", go).transform);
 			Set(text, "defaultTextPrefab", LinePrefab("BootLine"));
 			Set(text, "secondsPerLine", 1f);
-			Set(boot, "continueButtonRoot", Btn("Continue", go, "Continue", boot, "OnContinueClicked").gameObject);
+			Btn("Continue", go, "Continue", boot, "OnContinueClicked");
 			var border = Group("Border", go);
 			Anim(border.gameObject, Clip("FlickerIn", 0.5f));
 			Set(boot, "borderGroup", border);
@@ -289,9 +280,8 @@ namespace Garbenex.Player {
 			}
 			var keyboard = Obj("Keyboard", go);
 			Set(chat, "keyboardRoot", keyboard);
-			foreach (var field in new[] { "keyboardBackingImage", "keyboardBackingFlickerImage", "keyboardIconImage", "keyboardIconFlickerImage" }) {
-				Set(chat, field, Img(field, keyboard));
-			}
+			Set(chat, "keyboardBackingFlickerImage", Img("BackingFlicker", keyboard));
+			Set(chat, "keyboardIconFlickerImage", Img("IconFlicker", keyboard));
 			Set(chat, "keyboardFlickerBorder", Child<UILineRenderer>("FlickerBorder", keyboard));
 			Btn("ContentBacking", keyboard, "Next", chat, "ContentBackingClicked");
 			var ellipsis = Group("Ellipsis", go);
@@ -301,13 +291,11 @@ namespace Garbenex.Player {
 			Set(chat, "sidebarDescriptionTextAsset", Asset("chat_descriptions", "Chat/descriptions.ink"));
 			var left = Group("LeftBox", go);
 			Set(chat, "leftBoxGroup", left);
-			Set(chat, "leftHeadImage", Img("Head", left.gameObject));
 			Set(chat, "leftTitleText", Label("Title", left.gameObject));
 			Set(chat, "leftNameText", Label("Name", left.gameObject));
 			Set(chat, "leftDescriptionText", Label("Description", left.gameObject));
 			var right = Obj("RightBox", go);
-			Set(chat, "rightHeadImage", Img("Head", right));
-			Set(chat, "rightNameText", Label("Name", right, "YOU"));
+			Label("Name", right, "YOU");
 			Set(chat, "rightDescriptionText", Label("Description", right));
 		}
 
@@ -322,7 +310,7 @@ namespace Garbenex.Player {
 		}
 
 		static void Preface() {
-			var preface = PrefaceState = State<GarbenexPrefaceDisplayState>("Preface");
+			var preface = State<GarbenexPrefaceDisplayState>("Preface");
 			for (int i = 1; i <= 4; i++) Set(preface, $"arc{i}Asset", Asset($"arc{i}", $"Preface/arc{i}.ink"));
 			var pane = Group("Pane", preface.gameObject);
 			Set(preface, "contentPane", pane);
@@ -357,7 +345,7 @@ namespace Garbenex.Player {
 			var upperRight = Block("UpperRight", 1);
 			Wire(upperRight.button, ms, "OnLaunchClicked", 1);
 			Set(ms, "upperRightMissionBlock", upperRight);
-			Set(ms, "allMissionDescriptions", Missions.Select(m => New(typeof(GarbenexMissionSelectState.MissionContents),
+			Set(ms, "allMissionDescriptions", Missions.Select(m => New<GarbenexMissionSelectState.MissionContents>(
 				("sceneName", m.scene), ("episodeTitle", m.title), ("location", m.location),
 				("missionDescription", m.description), ("missionSprite", Blank(m.scene)))).ToArray());
 		}
@@ -366,7 +354,7 @@ namespace Garbenex.Player {
 			var al = Page<GarbenexAlignmentState>("Alignment", true, true);
 			var go = al.gameObject;
 			Label("Title", go, "FACTION ALIGNMENT");
-			for (int i = 1; i <= 4; i++) Set(al, $"q{i}Image", Img($"Q{i}", go));
+			for (int i = 1; i <= 3; i++) Set(al, $"q{i}Image", Img($"Q{i}", go));
 			foreach (var (key, name) in new[] { ("cg", "Cradle's Graces"), ("cm", "Celestial Mechanics"), ("mf", "Memorial Foundation") }) {
 				Make(al, key + "Images", ("zero", Blank(key + "0")), ("oneToNineteen", Blank(key + "1")), ("twentyToThirtyNine", Blank(key + "20")),
 					("fourtyToFiftyNine", Blank(key + "40")), ("sixtyToSeventyNine", Blank(key + "60")), ("eightyToOneHundred", Blank(key + "80")));
@@ -385,7 +373,6 @@ namespace Garbenex.Player {
 				("PlutoMail", GarbenexCharacter.Pluto, "Pluto"), ("saturnMail", GarbenexCharacter.Saturn, "Saturn") }) {
 				Make(mail, field, ("character", character), ("day0ink", Asset(file + "_mail_day0", $"Mail/{file}.ink")), ("day3ink", council));
 			}
-			Set(mail, "emailToggleGroup", Child<ToggleGroup>("Toggles", go));
 			Set(mail, "buttomSaturnScuzz", Img("SaturnScuzz", go));
 			Set(mail, "scrollRect", Scroll(go, out var content));
 			Obj("Top", content);
@@ -405,7 +392,7 @@ namespace Garbenex.Player {
 			Set(log, "scrollRect", Scroll(go, out var content));
 			Set(log, "appendToHere", content);
 			Set(log, "darkenRoot", Obj("Darken", go));
-			Set(log, "backButtonRoot", Btn("LogBack", go, "Back", log, "OnBackClicked").gameObject);
+			Btn("LogBack", go, "Back", log, "OnBackClicked");
 			Set(log, "logCategorySeperatorPrefab", Prefab("LogSeparator"));
 			var group = Prefab("LogGroup");
 			Add<AccordionElement>(group);
@@ -440,7 +427,7 @@ namespace Garbenex.Player {
 			mixer.SetFloat("MusicVolume", 0f);
 			Set(opt, "mixer", mixer);
 			Set(opt, "saveButton", Btn("Save", go, "Save", opt, "OnSaveGame"));
-			Set(opt, "loadButton", Btn("Load", go, "Load", opt, "OnLoadGame"));
+			Btn("Load", go, "Load", opt, "OnLoadGame");
 			Set(opt, "mainMenuButton", Btn("MainMenu", go, "Main Menu", opt, "OnReturnToMainMenu"));
 			Set(opt, "backButton", Btn("OptionsBack", go, "Back", opt, "OnBack"));
 			var confirm = Obj("ConfirmMainMenu", go);
@@ -467,12 +454,10 @@ namespace Garbenex.Player {
 			Add<CanvasGroup>(say);
 			var sd = Add<GarbenexSayDialog>(say);
 			Set(sd, "backingImage", Img("Backing", say));
-			Set(sd, "backingAnimator", Child<Animator>("BackingAnimator", say));
 			Set(sd, "characterImage", Img("CharacterImage", say));
 			Set(sd, "nameText", Label("NameText", say));
 			Set(sd, "storyText", Label("StoryText", say));
 			Set(sd, "continueButton", Btn("Next", say, "Next"));
-			parts.Add(sd);
 		}
 
 		// The menu dialog belongs to each mission scene (it reads its own scene's name), so leaving a mission takes
@@ -493,7 +478,6 @@ namespace Garbenex.Player {
 			Set(md, "celMechSprite", Blank("celmech"));
 			Set(md, "cradGraceSprite", Blank("cradgrace"));
 			Set(md, "memFoundSprite", Blank("memfound"));
-			Set(md, "fallbackSprite", Blank("fallback"));
 			var result = Group("Result", menu);
 			Set(md, "resultRoot", result);
 			var faction = Label("ResultFaction", result.gameObject);
@@ -506,11 +490,9 @@ namespace Garbenex.Player {
 		}
 
 		static void BuildSystems() {
-			parts.Add(Add<GarbenexSaveDepot>(Obj("SaveDepot")));
-			var lua = Add<GarbenexLuaStore>(Obj("LuaStore"));
-			Id(lua, "5c1e0a51-0000-4000-8000-0000000010a1");
-			parts.Add(lua);
-			parts.Add(Add<AccessibilityDepot>(Obj("AccessibilityDepot")));
+			Add<GarbenexSaveDepot>(Obj("SaveDepot"));
+			Id(Add<GarbenexLuaStore>(Obj("LuaStore")), "5c1e0a51-0000-4000-8000-0000000010a1");
+			Add<AccessibilityDepot>(Obj("AccessibilityDepot"));
 			var camera = Obj("UICamera");
 			Add<Camera>(camera);
 			var ui = Add<UICameraBehaviour>(camera);
@@ -518,9 +500,9 @@ namespace Garbenex.Player {
 			var events = Obj("EventSystem");
 			Add<EventSystem>(events);
 			Add<InControlInputModule>(events);
-			parts.Add(Add<InControlInputBridge>(Obj("InputBridge")));
+			Add<InControlInputBridge>(Obj("InputBridge"));
 			var audio = Obj("Audio");
-			var bgm = Channel(audio, "BGM", GarbenexPreMissionState.DEFAULT_BGM_NAME, "Credits - 1. Loop", "Joyride - 1. Intro");
+			var bgm = Channel(audio, "BGM", GarbenexPreMissionState.DEFAULT_BGM_NAME, "Credits - 1. Loop");
 			var drone = Channel(audio, "Drone", GarbenexPreMissionState.DEFAULT_DRONE_NAME);
 			var credits = parts.OfType<GarbenexCreditsState>().First();
 			Set(credits, "bgmConductor", bgm);

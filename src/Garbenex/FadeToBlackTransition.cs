@@ -4,20 +4,14 @@ using UnityEngine;
 namespace Garbenex {
     /// <summary>
     /// Full-screen black overlay. RunIn fades to black and RunOut lifts it; both start at once and
-    /// return a fade that can be yielded on (directly or through GetEnumerator). A duration of 0
-    /// snaps. The fade runs on unscaled time, so a paused or sped-up clock does not change it. A
-    /// new fade takes over from one still running, whose waiters are then released.
+    /// return a fade to wait on through GetEnumerator. A duration of 0 snaps. The fade runs on
+    /// unscaled time, so a paused or sped-up clock does not change it. A new fade takes over from
+    /// one still running, whose waiters are then released.
     /// </summary>
     [RequireComponent(typeof(CanvasGroup))]
     public class FadeToBlackTransition : MonoBehaviour {
-        public const float DefaultDuration = 0.75f;
-
-        public class Fade : CustomYieldInstruction {
+        public class Fade {
             public bool IsDone { get; internal set; }
-
-            public override bool keepWaiting {
-                get { return !IsDone; }
-            }
 
             public IEnumerator GetEnumerator() {
                 while (!IsDone) {
@@ -64,11 +58,11 @@ namespace Garbenex {
             Alpha = 0.0f;
         }
 
-        public Fade RunIn(float duration = DefaultDuration) {
+        public Fade RunIn(float duration = 0.75f) {
             return Run(1.0f, duration);
         }
 
-        public Fade RunOut(float duration = DefaultDuration) {
+        public Fade RunOut(float duration = 0.75f) {
             return Run(0.0f, duration);
         }
 

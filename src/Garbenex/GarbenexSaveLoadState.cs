@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using ZalnoFen;
@@ -24,13 +23,12 @@ namespace Garbenex {
         [SerializeField] private Text titleText;
         [SerializeField] private Text messageText;
         [SerializeField] private Button[] slotButtons = new Button[0];
-        [SerializeField] private string slotNamePrefix = "slot";
         /// <summary>
         /// The game scene's save on quit, which the menu dialog also writes whenever a choice
         /// appears; it can be loaded, not saved to.
         /// </summary>
         [SerializeField] private Button autosaveButton;
-        [SerializeField] private string autosaveName = "auto";
+        private const string AutosaveName = "auto";
 
         private DataMode mode = DataMode.Load;
         private IAsyncState returnState;
@@ -51,8 +49,8 @@ namespace Garbenex {
             }
         }
 
-        public string GetSlotName(int index) {
-            return slotNamePrefix + (index + 1);
+        private static string GetSlotName(int index) {
+            return "slot" + (index + 1);
         }
 
         public override IEnumerator Enter(IAsyncState lastState) {
@@ -91,8 +89,8 @@ namespace Garbenex {
                 SetSlotLabel(slotButtons[i], (i + 1) + ". ", GetSlotName(i));
             }
             if (autosaveButton) {
-                autosaveButton.gameObject.SetActive(mode == DataMode.Load && HasSave(autosaveName));
-                SetSlotLabel(autosaveButton, "AUTO. ", autosaveName);
+                autosaveButton.gameObject.SetActive(mode == DataMode.Load && HasSave(AutosaveName));
+                SetSlotLabel(autosaveButton, "AUTO. ", AutosaveName);
             }
         }
 
@@ -113,7 +111,7 @@ namespace Garbenex {
         /// <summary>
         /// The saved description and the local save time, or "Empty".
         /// </summary>
-        public string DescribeSave(string saveName) {
+        private static string DescribeSave(string saveName) {
             var depot = SaveDepot.Instance;
             if (!depot || !depot.HasSave(saveName)) {
                 return "Empty";
@@ -152,7 +150,7 @@ namespace Garbenex {
                 SetMessage("The autosave cannot be saved over.");
                 return;
             }
-            LoadFrom(autosaveName);
+            LoadFrom(AutosaveName);
         }
 
         public void OnBackClicked() {
@@ -198,13 +196,7 @@ namespace Garbenex {
                 return;
             }
             busy = true;
-            try {
-                GarbenexStateMachine.Instance.LoadingState.TransitionToGameSceneWithSaveFile(saveName);
-            } catch (ArgumentException e) {
-                busy = false;
-                Debug.LogWarning("Could not load " + saveName + ": " + e.Message);
-                SetMessage("That saved game could not be loaded.");
-            }
+            GarbenexStateMachine.Instance.LoadingState.TransitionToGameSceneWithSaveFile(saveName);
         }
 
         /// <summary>

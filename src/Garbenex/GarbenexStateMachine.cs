@@ -1,5 +1,3 @@
-using ZalnoFen;
-using ZalnoFen.StateMachine;
 using ZalnoFen.StateMachine.VN;
 using UnityEngine;
 
@@ -52,12 +50,7 @@ namespace Garbenex {
         public new GarbenexGameState GameState => base.GameState as GarbenexGameState;
         public new GarbenexLoadingState LoadingState => base.LoadingState as GarbenexLoadingState;
 
-        public FadeToBlackTransition FadeToBlackTransition {
-            get {
-                return fadeToBlackTransition ? fadeToBlackTransition
-                    : (fadeToBlackTransition = GetComponentInChildren<FadeToBlackTransition>(true));
-            }
-        }
+        public FadeToBlackTransition FadeToBlackTransition => fadeToBlackTransition;
 
         /// <summary>
         /// Goes to the boot state, through the loading state when a game scene is loaded so the
@@ -91,7 +84,7 @@ namespace Garbenex {
             HeadToBootSequence();
         }
 
-        public static string GetEndingTextName(GarbenexCharacter character, string factionSuffix) {
+        private static string GetEndingTextName(GarbenexCharacter character, string factionSuffix) {
             switch (character) {
                 case GarbenexCharacter.LunaTerra: return "LT" + factionSuffix;
                 case GarbenexCharacter.Pluto: return "PLUTO" + factionSuffix;
@@ -106,18 +99,10 @@ namespace Garbenex {
         /// </summary>
         public void RestartDemo() {
             Time.timeScale = 1f;
-            if (GarbenexLuaStore.Instance) {
-                GarbenexLuaStore.Instance.Clear();
-            }
-            if (MailState) {
-                MailState.ResetEmail();
-            }
-            if (LogRollState) {
-                LogRollState.Clear();
-            }
-            if (BootState) {
-                BootState.PrepForTransition();
-            }
+            GarbenexLuaStore.Instance.Clear();
+            MailState.ResetEmail();
+            LogRollState.Clear();
+            BootState.PrepForTransition();
             LoadingState.TransitionThroughAndUnload(MainMenuState);
         }
     }

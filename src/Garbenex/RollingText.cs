@@ -14,8 +14,8 @@ namespace Garbenex {
     ///
     /// With RunAsInk the text is read as ink passages ("== name ==") through TinyInkParser, starting
     /// at the first passage and following each passage's closing divert ("-> name"). A divert to a
-    /// name that is no passage of the text (other than END, DONE or cockpit, which just end it)
-    /// queues that scene; on the boot state the scene becomes its target scene.
+    /// name that is no passage of the text (other than END, which just ends it) queues that scene;
+    /// on the boot state the scene becomes its target scene.
     ///
     /// In flowchart mode RollingTextSayCommands add the lines, and with SignalDiscreteCommandOnClick
     /// NextFlag (or the state's input) ends the command waiting for the click.
@@ -27,44 +27,26 @@ namespace Garbenex {
         private static readonly Regex PassageFinder = new Regex("^\\s*==\\s*(\\w+)\\s*(==\\s*)?$");
         private static readonly Regex DivertFinder = new Regex("^\\s*->\\s*(\\w+)\\s*$");
         private static readonly Regex SpeakerFinder = new Regex("^\\s*([^\\s:][^:]{0,31}?)\\s*:\\s*(.+)$");
-        private static readonly string[] EndNames = { "END", "DONE", "cockpit" };
 
-        [SerializeField] private TextAsset textAsset;
-        [SerializeField] private bool runAsInk;
         [SerializeField] private RectTransform contentTransform;
         [SerializeField] private GameObject defaultTextPrefab;
         [SerializeField] private float secondsPerLine = 0.0f;
-        [SerializeField] private bool signalDiscreteCommandOnClick;
 
         private readonly Dictionary<string, GameObject> prefabMappings = new Dictionary<string, GameObject>();
-        private readonly List<GameObject> presented = new List<GameObject>();
         private List<string> pendingLines;
         private MonoBehaviour host;
         private Coroutine running;
         private string queuedScene;
-        private bool nextFlag;
 
         public event Action<string, string> OnDidPresentTextBetter;
 
-        public bool RunAsInk {
-            get { return runAsInk; }
-            set { runAsInk = value; }
-        }
+        public bool RunAsInk { get; set; }
 
-        public bool SignalDiscreteCommandOnClick {
-            get { return signalDiscreteCommandOnClick; }
-            set { signalDiscreteCommandOnClick = value; }
-        }
+        public bool SignalDiscreteCommandOnClick { get; set; }
 
-        public TextAsset TextAsset {
-            get { return textAsset; }
-            set { textAsset = value; }
-        }
+        public TextAsset TextAsset { get; set; }
 
-        public bool NextFlag {
-            get { return nextFlag; }
-            set { nextFlag = value; }
-        }
+        public bool NextFlag { get; set; }
 
         public bool IsRunning {
             get { return running != null; }
@@ -79,7 +61,7 @@ namespace Garbenex {
         }
 
         public RectTransform ContentTransform {
-            get { return contentTransform ? contentTransform : transform as RectTransform; }
+            get { return contentTransform; }
         }
 
         public GameObject DefaultTextPrefab {
@@ -100,10 +82,10 @@ namespace Garbenex {
         /// script already shown is kept.
         /// </summary>
         public bool SetTextAsset(TextAsset asset) {
-            if (!asset || asset == textAsset) {
+            if (!asset || asset == TextAsset) {
                 return false;
             }
-            textAsset = asset;
+            TextAsset = asset;
             return true;
         }
 
@@ -114,13 +96,13 @@ namespace Garbenex {
         public void Run(MonoBehaviour coroutineHost = null) {
             CancelIfRunning();
             Clear();
-            if (!textAsset) {
+            if (!TextAsset) {
                 Debug.LogWarning("RollingText has no text to run");
                 return;
             }
 
             string scene = null;
-            var lines = runAsInk ? ReadInk(textAsset.text, out scene) : ReadPlain(textAsset.text);
+            var lines = RunAsInk ? ReadInk(TextAsset.text, out scene) : ReadPlain(TextAsset.text);
             if (!string.IsNullOrEmpty(scene)) {
                 // Handing over may clear this text, so the scene is kept only afterwards.
                 var bootState = GetComponent<GarbenexBootState>();
@@ -132,7 +114,7 @@ namespace Garbenex {
 
             host = coroutineHost ? coroutineHost : this;
             pendingLines = lines;
-            nextFlag = false;
+            NextFlag = false;
             running = host.StartCoroutine(RunLines());
         }
 
@@ -150,21 +132,11 @@ namespace Garbenex {
         /// Removes every line shown under ContentTransform and forgets a queued scene.
         /// </summary>
         public void Clear() {
-            // Only a content transform of its own is emptied whole (the chat adds its own marker
-            // there); without one just the lines shown are removed.
-            if (contentTransform) {
-                for (int i = contentTransform.childCount - 1; i >= 0; --i) {
-                    Destroy(contentTransform.GetChild(i).gameObject);
-                }
+            for (int i = contentTransform.childCount - 1; i >= 0; --i) {
+                Destroy(contentTransform.GetChild(i).gameObject);
             }
-            foreach (var line in presented) {
-                if (line) {
-                    Destroy(line);
-                }
-            }
-            presented.Clear();
             queuedScene = null;
-            nextFlag = false;
+            NextFlag = false;
         }
 
         /// <summary>
@@ -180,15 +152,15 @@ namespace Garbenex {
         }
 
         protected virtual void Update() {
-            if (running != null || !signalDiscreteCommandOnClick) {
+            if (running != null || !SignalDiscreteCommandOnClick) {
                 return;
             }
             var state = GetComponent<AsyncStateBehaviour>();
             if (state && state.InputDown) {
-                nextFlag = true;
+                NextFlag = true;
             }
-            if (nextFlag) {
-                nextFlag = false;
+            if (NextFlag) {
+                NextFlag = false;
                 TerminateWaitingCommands();
             }
         }
@@ -199,13 +171,13 @@ namespace Garbenex {
 
             for (int i = 0; pendingLines != null && i < pendingLines.Count; ++i) {
                 Present(pendingLines[i]);
-                nextFlag = false;
+                NextFlag = false;
                 var waited = 0.0f;
-                while (!nextFlag && (secondsPerLine <= 0.0f || waited < secondsPerLine)) {
+                while (!NextFlag && (secondsPerLine <= 0.0f || waited < secondsPerLine)) {
                     waited += Time.deltaTime;
                     yield return null;
                 }
-                nextFlag = false;
+                NextFlag = false;
             }
 
             running = null;
@@ -238,20 +210,19 @@ namespace Garbenex {
 
             GameObject lineObject;
             if (prefab) {
-                lineObject = Instantiate(prefab, ContentTransform);
+                lineObject = Instantiate(prefab, contentTransform);
             } else {
                 lineObject = new GameObject("Line");
-                lineObject.transform.SetParent(ContentTransform, false);
+                lineObject.transform.SetParent(contentTransform, false);
                 lineObject.AddComponent<Text>();
             }
             lineObject.SetActive(true);
-            presented.Add(lineObject);
 
-            // A "Speaker"/"Name" text gets the tag; otherwise an unmapped line shows its tag inline.
+            // A "Speaker" text gets the tag; otherwise an unmapped line shows its tag inline.
             Text nameText = null;
             Text bodyText = null;
             foreach (var text in lineObject.GetComponentsInChildren<Text>(true)) {
-                if (!nameText && (text.name == "Speaker" || text.name == "Name")) {
+                if (!nameText && text.name == "Speaker") {
                     nameText = text;
                 } else if (!bodyText) {
                     bodyText = text;
@@ -341,7 +312,7 @@ namespace Garbenex {
                 if (!diverts.TryGetValue(name, out target)) {
                     break;
                 }
-                if (Array.Exists(EndNames, n => string.Equals(n, target, StringComparison.OrdinalIgnoreCase))) {
+                if (target == "END") {
                     break;
                 }
                 if (!names.Contains(target)) {
@@ -355,8 +326,7 @@ namespace Garbenex {
 
         private static bool IsShownLine(string line) {
             var trimmed = line.Trim();
-            return trimmed.Length > 0 && !trimmed.StartsWith("//") &&
-                !PassageFinder.IsMatch(line) && !DivertFinder.IsMatch(line);
+            return trimmed.Length > 0 && !PassageFinder.IsMatch(line) && !DivertFinder.IsMatch(line);
         }
     }
 }

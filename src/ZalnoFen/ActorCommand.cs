@@ -2,8 +2,8 @@ using UnityEngine;
 
 namespace ZalnoFen {
 	/// <summary>
-	/// A command that acts on one Actor. Its running work and its editor stash are kept on the
-	/// actor's behaviour named by TargetAsyncBehaviour (the actor itself unless overridden).
+	/// A command that acts on one Actor. TargetAsyncBehaviour is the behaviour that keeps the
+	/// actor's stash (the actor itself unless overridden); without one the command cannot stash.
 	/// </summary>
 	public abstract class ActorCommand : TerminableYieldCommand {
 		[Tooltip("Actor to act on")]

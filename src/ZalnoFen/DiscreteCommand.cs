@@ -10,9 +10,6 @@ namespace ZalnoFen {
 		[Tooltip("Can this command be terminated early by a click?")]
 		[SerializeField] public bool allowEarlyTerminate = true;
 
-		protected DiscreteCommand() {
-		}
-
 		public virtual void Terminate() {
 		}
 

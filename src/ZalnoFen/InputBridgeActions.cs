@@ -6,7 +6,7 @@ namespace ZalnoFen {
 	/// </summary>
 	public class InputBridgeActions {
 		/// <summary>
-		/// Advance, confirm, speed up: Return or Space.
+		/// Advance, confirm, speed up: Return, keypad Enter or Space.
 		/// </summary>
 		public readonly InputBridgeAction Submit = new InputBridgeAction(KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space);
 

@@ -11,9 +11,6 @@ namespace ZalnoFen {
 		[Tooltip("In seconds; if > 0, tween over time")]
 		public FloatData _duration = new FloatData(0f);
 
-		[Tooltip("Ease to apply to the tween")]
-		public LeanTweenType ease = LeanTweenType.linear;
-
 		/// <summary>
 		/// Forced to 0 while animations are globally suppressed.
 		/// </summary>
@@ -22,10 +19,7 @@ namespace ZalnoFen {
 		}
 
 		protected void Run(LTDescr tween, Action onFinish) {
-			tween.setEase(ease);
-			if (onFinish != null) {
-				tween.setOnComplete(onFinish);
-			}
+			tween.setOnComplete(onFinish);
 			Run(new LeanTweenYieldInstruction(tween, true));
 		}
 	}

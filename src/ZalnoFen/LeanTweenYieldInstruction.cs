@@ -5,7 +5,6 @@ namespace ZalnoFen {
 	/// </summary>
 	public class LeanTweenYieldInstruction : TerminableYieldInstruction {
 		private readonly int tweenId;
-		private readonly bool hasTween;
 		private readonly bool justIgnore;
 		private bool terminated;
 
@@ -14,14 +13,13 @@ namespace ZalnoFen {
 		/// runs its onComplete, which snaps to the final values. Without it the instruction cannot
 		/// be terminated and always waits for the tween to end.
 		/// </summary>
-		public LeanTweenYieldInstruction(LTDescr tween, bool justIgnore = false) {
-			hasTween = tween != null;
-			tweenId = hasTween ? tween.id : -1;
+		public LeanTweenYieldInstruction(LTDescr tween, bool justIgnore) {
+			tweenId = tween.id;
 			this.justIgnore = justIgnore;
 		}
 
 		public override bool keepWaiting {
-			get { return hasTween && !terminated && LeanTween.isTweening(tweenId); }
+			get { return !terminated && LeanTween.isTweening(tweenId); }
 		}
 
 		public override bool MayTerminate {
@@ -33,7 +31,7 @@ namespace ZalnoFen {
 				return;
 			}
 			terminated = true;
-			if (hasTween && LeanTween.isTweening(tweenId)) {
+			if (LeanTween.isTweening(tweenId)) {
 				LeanTween.cancel(tweenId, true);
 			}
 		}

@@ -42,14 +42,11 @@ public static class TweenExtensions {
 	/// LeanTween reuses descriptors for later tweens.
 	/// </summary>
 	public static IEnumerator GetEnumerator(this LTDescr tween) {
-		if (tween == null) {
-			return WaitWhileTweening(-1);
-		}
 		return WaitWhileTweening(tween.id);
 	}
 
 	private static IEnumerator WaitWhileTweening(int id) {
-		while (id >= 0 && LeanTween.isTweening(id)) {
+		while (LeanTween.isTweening(id)) {
 			yield return null;
 		}
 	}

@@ -9,16 +9,10 @@ public static class ES2 {
 		return tags != null && (tag == null || tags.ContainsKey(tag));
 	}
 
+	// Deletes the whole file; the game never deletes a single tag.
 	public static void Delete(string identifier, ES2Settings settings) {
-		ES2Store.Parse(identifier, out var path, out var tag);
-		if (tag == null) {
-			ES2Store.Delete(path, settings);
-			return;
-		}
-		var tags = ES2Store.Read(path, settings);
-		if (tags != null && tags.Remove(tag)) {
-			ES2Store.Write(path, settings, tags);
-		}
+		ES2Store.Parse(identifier, out var path, out _);
+		ES2Store.Delete(path, settings);
 	}
 
 	public static void Delete(string identifier) {

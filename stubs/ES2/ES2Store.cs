@@ -43,16 +43,9 @@ internal static class ES2Store {
 	}
 
 	internal static void Parse(string identifier, out string path, out string tag) {
-		int q = identifier.IndexOf('?');
+		int q = identifier.IndexOf("?tag=", StringComparison.Ordinal);
 		path = q < 0 ? identifier : identifier.Substring(0, q);
-		tag = null;
-		if (q >= 0) {
-			foreach (var part in identifier.Substring(q + 1).Split('&')) {
-				if (part.StartsWith("tag=", StringComparison.Ordinal)) {
-					tag = part.Substring(4);
-				}
-			}
-		}
+		tag = q < 0 ? null : identifier.Substring(q + 5);
 		if (!Path.IsPathRooted(path)) {
 			path = Path.Combine(Application.persistentDataPath, path);
 		}

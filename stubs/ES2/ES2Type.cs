@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine;
 
 public class ES2Type {
 	public Type type;
@@ -13,10 +12,6 @@ public class ES2Type {
 
 	public virtual void Write(object data, ES2Writer writer) {
 		throw new NotSupportedException(GetType() + " does not write " + type);
-	}
-
-	public virtual object Read(ES2Reader reader) {
-		throw new NotSupportedException(GetType() + " does not read " + type);
 	}
 
 	public virtual void Read(ES2Reader reader, object c) {
@@ -56,20 +51,14 @@ public static class ES2TypeManager {
 			} catch (ReflectionTypeLoadException e) {
 				candidates = e.Types;
 			}
-			Array.Sort(candidates, (a, b) => string.CompareOrdinal(a?.FullName, b?.FullName));
 			foreach (var t in candidates) {
 				if (t == null || t.IsAbstract || t.ContainsGenericParameters || !typeof(ES2Type).IsAssignableFrom(t)
 					|| t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) {
 					continue;
 				}
 				var es2 = (ES2Type)Activator.CreateInstance(t, true);
-				if (es2.type == null) {
-					continue;
-				}
-				if (types.TryGetValue(es2.type, out var first)) {
-					Debug.LogWarning("ES2TypeManager: " + first.GetType() + " and " + t + " both serialize " + es2.type + "; using " + first.GetType());
-				} else {
-					types.Add(es2.type, es2);
+				if (es2.type != null) {
+					types.TryAdd(es2.type, es2);
 				}
 			}
 		}

@@ -12,7 +12,6 @@ namespace Fungus {
 	public class Block : MonoBehaviour {
 		[SerializeField] private string blockName = "New Block";
 		[SerializeField] private List<Command> commandList = new List<Command>();
-		[SerializeField] private int itemId = -1;
 
 		private int executionCount;
 		private int runId;
@@ -21,8 +20,6 @@ namespace Fungus {
 		public string BlockName { get { return blockName; } set { blockName = value; } }
 
 		public List<Command> CommandList { get { return commandList; } }
-
-		public int ItemId { get { return itemId; } set { itemId = value; } }
 
 		/// <summary>The command waiting for Continue, or null when the block is idle.</summary>
 		public Command ActiveCommand { get; private set; }
@@ -42,19 +39,10 @@ namespace Fungus {
 		/// <summary>Stand-in builder hook: adds a command component on the flowchart's GameObject and appends it.</summary>
 		public T AddCommand<T>() where T : Command {
 			var command = gameObject.AddComponent<T>();
-			AppendCommand(command);
-			return command;
-		}
-
-		/// <summary>Stand-in builder hook: appends an existing command (it must sit on the flowchart's GameObject).</summary>
-		public void AppendCommand(Command command) {
 			command.ParentBlock = this;
 			command.CommandIndex = commandList.Count;
-			var flowchart = GetFlowchart();
-			if (flowchart != null) {
-				command.ItemId = flowchart.NextItemId();
-			}
 			commandList.Add(command);
+			return command;
 		}
 
 		/// <summary>Stand-in builder hook: adds an event handler that starts this block.</summary>

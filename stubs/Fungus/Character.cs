@@ -10,20 +10,19 @@ namespace Fungus {
 		[SerializeField] private SayDialog setSayDialog;
 
 		/// <summary>The display name; the GameObject's name when none is set.</summary>
-		public string NameText { get { return string.IsNullOrEmpty(nameText) ? gameObject.name : nameText; } set { nameText = value; } }
+		public string NameText { get { return string.IsNullOrEmpty(nameText) ? gameObject.name : nameText; } }
 
-		public Color NameColor { get { return nameColor; } set { nameColor = value; } }
+		public Color NameColor { get { return nameColor; } }
 
-		public SayDialog SetSayDialog { get { return setSayDialog; } set { setSayDialog = value; } }
+		public SayDialog SetSayDialog { get { return setSayDialog; } }
 	}
 
-	/// <summary>Where portraits stand; it keeps which characters are dimmed (portrait art is not modelled).</summary>
+	/// <summary>Where portraits stand (portrait art is not modelled).</summary>
 	public class Stage : MonoBehaviour {
 		private static readonly List<Stage> activeStages = new List<Stage>();
 
 		[SerializeField] private bool dimPortraits;
 		[SerializeField] private List<Character> charactersOnStage = new List<Character>();
-		private readonly HashSet<Character> dimmed = new HashSet<Character>();
 
 		static Stage() {
 			Engine.ResetRequested += () => activeStages.Clear();
@@ -31,23 +30,12 @@ namespace Fungus {
 
 		public static List<Stage> ActiveStages { get { return activeStages; } }
 
-		public bool DimPortraits { get { return dimPortraits; } set { dimPortraits = value; } }
+		public bool DimPortraits { get { return dimPortraits; } }
 
 		public List<Character> CharactersOnStage { get { return charactersOnStage; } }
 
+		/// <summary>Portraits are not drawn here, so there is nothing to dim.</summary>
 		public void SetDimmed(Character character, bool dimmedState) {
-			if (character == null) {
-				return;
-			}
-			if (dimmedState) {
-				dimmed.Add(character);
-			} else {
-				dimmed.Remove(character);
-			}
-		}
-
-		public bool IsDimmed(Character character) {
-			return character != null && dimmed.Contains(character);
 		}
 
 		private void OnEnable() {
@@ -74,13 +62,13 @@ namespace Fungus {
 			Engine.ResetRequested += () => activeCustomTags.Clear();
 		}
 
-		public string TagStartSymbol { get { return tagStartSymbol; } set { tagStartSymbol = value; } }
+		public string TagStartSymbol { get { return tagStartSymbol; } }
 
-		public string TagEndSymbol { get { return tagEndSymbol; } set { tagEndSymbol = value; } }
+		public string TagEndSymbol { get { return tagEndSymbol; } }
 
-		public string ReplaceTagStartWith { get { return replaceTagStartWith; } set { replaceTagStartWith = value; } }
+		public string ReplaceTagStartWith { get { return replaceTagStartWith; } }
 
-		public string ReplaceTagEndWith { get { return replaceTagEndWith; } set { replaceTagEndWith = value; } }
+		public string ReplaceTagEndWith { get { return replaceTagEndWith; } }
 
 		private void OnEnable() {
 			if (!activeCustomTags.Contains(this)) {

@@ -7,8 +7,6 @@ namespace Fungus {
 		[SerializeField] private Block parentBlock;
 		[SerializeField] private int commandIndex = -1;
 
-		public int ItemId { get { return itemId; } set { itemId = value; } }
-
 		public Block ParentBlock { get { return parentBlock; } set { parentBlock = value; } }
 
 		public int CommandIndex { get { return commandIndex; } set { commandIndex = value; } }

@@ -2,23 +2,13 @@
 using System;
 
 namespace Fungus {
+	/// <summary>Names a command for the editor's menu; nothing reads it in play.</summary>
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class CommandInfoAttribute : Attribute {
 		public CommandInfoAttribute(string category, string commandName, string helpText) {
-			Category = category;
-			CommandName = commandName;
-			HelpText = helpText;
 		}
-
-		public string Category { get; }
-		public string CommandName { get; }
-		public string HelpText { get; }
 	}
 
 	public interface ILocalizable {
-		string GetStandardText();
-		void SetStandardText(string standardText);
-		string GetDescription();
-		string GetStringId();
 	}
 }

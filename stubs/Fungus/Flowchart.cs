@@ -13,7 +13,6 @@ namespace Fungus {
 		private static readonly Regex variablePattern = new Regex(@"\{\$([^{}]+)\}");
 
 		[SerializeField] private string localizationId = "";
-		[SerializeField] private int nextItemId;
 
 		static Flowchart() {
 			Engine.ResetRequested += () => cachedFlowcharts.Clear();
@@ -23,10 +22,7 @@ namespace Fungus {
 		public static List<Flowchart> CachedFlowcharts { get { return cachedFlowcharts; } }
 
 		/// <summary>The id used in localization keys; the GameObject's name when none is set.</summary>
-		public string LocalizationId {
-			get { return string.IsNullOrEmpty(localizationId) ? gameObject.name : localizationId; }
-			set { localizationId = value; }
-		}
+		public string LocalizationId { get { return string.IsNullOrEmpty(localizationId) ? gameObject.name : localizationId; } }
 
 		private void OnEnable() {
 			if (!cachedFlowcharts.Contains(this)) {
@@ -38,15 +34,10 @@ namespace Fungus {
 			cachedFlowcharts.Remove(this);
 		}
 
-		public int NextItemId() {
-			return nextItemId++;
-		}
-
 		/// <summary>Stand-in builder hook: adds a block component with this name.</summary>
 		public Block AddBlock(string blockName) {
 			var block = gameObject.AddComponent<Block>();
 			block.BlockName = blockName;
-			block.ItemId = NextItemId();
 			return block;
 		}
 
@@ -80,23 +71,6 @@ namespace Fungus {
 			return block.StartExecution();
 		}
 
-		public void StopAllBlocks() {
-			foreach (var block in GetComponents<Block>()) {
-				if (block.IsExecuting()) {
-					block.Stop();
-				}
-			}
-		}
-
-		public bool HasExecutingBlocks() {
-			foreach (var block in GetComponents<Block>()) {
-				if (block.IsExecuting()) {
-					return true;
-				}
-			}
-			return false;
-		}
-
 		/// <summary>Starts every block of this flowchart whose MessageReceived handler listens for the message.</summary>
 		public void SendFungusMessage(string messageName) {
 			foreach (var handler in GetComponents<MessageReceived>()) {
@@ -111,14 +85,6 @@ namespace Fungus {
 				}
 			}
 			return null;
-		}
-
-		/// <summary>Stand-in builder hook: adds a variable component with this key.</summary>
-		public T AddVariable<T>(string key, VariableScope scope = VariableScope.Private) where T : Variable {
-			var variable = gameObject.AddComponent<T>();
-			variable.Key = key;
-			variable.Scope = scope;
-			return variable;
 		}
 
 		/// <summary>Replaces each {$Key} with the value of this flowchart's variable; unknown keys stay as written.</summary>

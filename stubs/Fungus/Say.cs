@@ -18,34 +18,11 @@ namespace Fungus {
 		protected int executionCount;
 
 		/// <summary>Stand-in builder hook: sets what a scene file would hold for this line.</summary>
-		public void SetLine(string text, Character character = null, bool waitForClick = true, bool extendPrevious = false, bool fadeWhenDone = true, SayDialog sayDialog = null) {
+		public void SetLine(string text, Character character = null, bool waitForClick = true, bool fadeWhenDone = true) {
 			storyText = text;
 			this.character = character;
 			this.waitForClick = waitForClick;
-			this.extendPrevious = extendPrevious;
 			this.fadeWhenDone = fadeWhenDone;
-			setSayDialog = sayDialog;
-		}
-
-		public override string GetSummary() {
-			var speaker = character != null ? character.NameText + ": " : string.Empty;
-			return speaker + "\"" + storyText + "\"";
-		}
-
-		public override void OnReset() {
-			executionCount = 0;
-		}
-
-		public virtual string GetStandardText() {
-			return storyText;
-		}
-
-		public virtual void SetStandardText(string standardText) {
-			storyText = standardText;
-		}
-
-		public virtual string GetDescription() {
-			return string.Empty;
 		}
 
 		public virtual string GetStringId() {

@@ -178,10 +178,5 @@ namespace Fungus {
 			}
 			GetWriter().Write(text, clearPrevious, waitForInput, onComplete);
 		}
-
-		/// <summary>Stops the current line; its onComplete is not called.</summary>
-		public virtual void Stop() {
-			GetWriter().Stop();
-		}
 	}
 }

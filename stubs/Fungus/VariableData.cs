@@ -9,7 +9,7 @@ namespace Fungus {
 
 		public BooleanData(bool v) { booleanVal = v; }
 
-		public bool Value { get { return booleanVal; } set { booleanVal = value; } }
+		public bool Value { get { return booleanVal; } }
 	}
 
 	[Serializable]
@@ -18,7 +18,7 @@ namespace Fungus {
 
 		public FloatData(float v) { floatVal = v; }
 
-		public float Value { get { return floatVal; } set { floatVal = value; } }
+		public float Value { get { return floatVal; } }
 	}
 
 	[Serializable]
@@ -27,7 +27,7 @@ namespace Fungus {
 
 		public StringData(string v) { stringVal = v; }
 
-		public string Value { get { return stringVal; } set { stringVal = value; } }
+		public string Value { get { return stringVal; } }
 	}
 
 	[Serializable]
@@ -36,7 +36,7 @@ namespace Fungus {
 
 		public ColorData(Color v) { colorVal = v; }
 
-		public Color Value { get { return colorVal; } set { colorVal = value; } }
+		public Color Value { get { return colorVal; } }
 	}
 
 	[Serializable]
@@ -45,6 +45,6 @@ namespace Fungus {
 
 		public GameObjectData(GameObject v) { gameObjectVal = v; }
 
-		public GameObject Value { get { return gameObjectVal; } set { gameObjectVal = value; } }
+		public GameObject Value { get { return gameObjectVal; } }
 	}
 }

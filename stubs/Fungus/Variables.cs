@@ -15,9 +15,9 @@ namespace Fungus {
 		[SerializeField] private VariableScope scope;
 		[SerializeField] private string key = "";
 
-		public VariableScope Scope { get { return scope; } set { scope = value; } }
+		public VariableScope Scope { get { return scope; } }
 
-		public string Key { get { return key; } set { key = value; } }
+		public string Key { get { return key; } }
 
 		public abstract string GetValueString();
 	}

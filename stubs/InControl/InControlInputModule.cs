@@ -7,43 +7,12 @@ namespace InControl;
 // Submit is Return or Space, Move the arrow keys. Each frame an arrow pressed sends OnMove to the
 // selected object; otherwise a submit press sends OnSubmit (a Button is clicked).
 public class InControlInputModule : BaseInputModule {
-	sealed class DefaultActions : PlayerActionSet {
-		public readonly PlayerAction Submit, Left, Right, Down, Up;
-		public readonly PlayerTwoAxisAction Move;
+	public PlayerAction SubmitAction { get; } = new PlayerAction(KeyCode.Return, KeyCode.Space);
 
-		public DefaultActions() {
-			Submit = CreatePlayerAction("Submit");
-			Submit.AddDefaultBinding(KeyCode.Return, KeyCode.Space);
-			Left = CreatePlayerAction("Left");
-			Left.AddDefaultBinding(KeyCode.LeftArrow);
-			Right = CreatePlayerAction("Right");
-			Right.AddDefaultBinding(KeyCode.RightArrow);
-			Down = CreatePlayerAction("Down");
-			Down.AddDefaultBinding(KeyCode.DownArrow);
-			Up = CreatePlayerAction("Up");
-			Up.AddDefaultBinding(KeyCode.UpArrow);
-			Move = CreateTwoAxisPlayerAction(Left, Right, Down, Up);
-		}
-	}
+	public PlayerTwoAxisAction MoveAction { get; } = new PlayerTwoAxisAction(new PlayerAction(KeyCode.LeftArrow),
+		new PlayerAction(KeyCode.RightArrow), new PlayerAction(KeyCode.DownArrow), new PlayerAction(KeyCode.UpArrow));
 
-	DefaultActions defaults;
-	PlayerAction submitAction;
-	PlayerTwoAxisAction moveAction;
-	InputDevice device;
-
-	DefaultActions Defaults => defaults ??= new DefaultActions();
-
-	public PlayerAction SubmitAction {
-		get { return submitAction ?? Defaults.Submit; }
-		set { submitAction = value; }
-	}
-
-	public PlayerTwoAxisAction MoveAction {
-		get { return moveAction ?? Defaults.Move; }
-		set { moveAction = value; }
-	}
-
-	public InputDevice Device => device ??= new InputDevice();
+	public InputDevice Device { get; } = new InputDevice();
 
 	public override void Process() {
 		var es = EventSystem.current;

@@ -44,8 +44,8 @@ namespace Steamworks {
 	}
 
 	public static class SteamClient {
+		// The stand-in raises no warnings, so the hook is never called.
 		public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction) {
-			SteamStandIn.warningHook = pFunction;
 		}
 	}
 
@@ -55,13 +55,12 @@ namespace Steamworks {
 		internal const string LocalPersona = "Local Player";
 
 		internal sealed class Achievement {
-			public string name, displayName, desc;
+			public string name;
 			public bool achieved, changed;
 			public uint unlockTime;
 		}
 
 		internal static bool initialized;
-		internal static SteamAPIWarningMessageHook_t warningHook;
 		internal static readonly List<Action> queue = new List<Action>();
 		internal static readonly List<Achievement> achievements = new List<Achievement>();
 		internal static event Action CallbacksCleared;
@@ -76,7 +75,6 @@ namespace Steamworks {
 		// The achievement table stands for the account's state on the server, so it outlives a session.
 		internal static void Shutdown() {
 			initialized = false;
-			warningHook = null;
 			queue.Clear();
 			CallbacksCleared?.Invoke();
 			foreach (var a in achievements) {

@@ -20,17 +20,8 @@ namespace Steamworks {
 		}
 	}
 
-	// Achievements live in memory: one exists once it is defined or first set.
+	// Achievements live in memory: one exists once it is first set. Its display name is its id.
 	public static class SteamUserStats {
-		public static void DefineAchievement(string name, string displayName, string desc) {
-			var a = SteamStandIn.Find(name);
-			if (a == null) {
-				SteamStandIn.achievements.Add(a = new SteamStandIn.Achievement { name = name });
-			}
-			a.displayName = displayName;
-			a.desc = desc;
-		}
-
 		public static bool RequestCurrentStats() {
 			if (!SteamStandIn.initialized) {
 				return false;
@@ -43,10 +34,10 @@ namespace Steamworks {
 			if (!SteamStandIn.initialized || string.IsNullOrEmpty(pchName)) {
 				return false;
 			}
-			if (SteamStandIn.Find(pchName) == null) {
-				DefineAchievement(pchName, pchName, string.Empty);
-			}
 			var a = SteamStandIn.Find(pchName);
+			if (a == null) {
+				SteamStandIn.achievements.Add(a = new SteamStandIn.Achievement { name = pchName });
+			}
 			if (!a.achieved) {
 				a.achieved = a.changed = true;
 				a.unlockTime = (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -90,16 +81,7 @@ namespace Steamworks {
 		}
 
 		public static string GetAchievementDisplayAttribute(string pchName, string pchKey) {
-			var a = SteamStandIn.Find(pchName);
-			if (a == null) {
-				return string.Empty;
-			}
-			switch (pchKey) {
-				case "name": return a.displayName ?? string.Empty;
-				case "desc": return a.desc ?? string.Empty;
-				case "hidden": return "0";
-				default: return string.Empty;
-			}
+			return pchKey == "name" && SteamStandIn.Find(pchName) != null ? pchName : string.Empty;
 		}
 
 		public static bool GetAchievementAndUnlockTime(string pchName, out bool pbAchieved, out uint punUnlockTime) {

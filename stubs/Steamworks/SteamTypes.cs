@@ -14,7 +14,7 @@ namespace Steamworks {
 	}
 
 	public struct CSteamID {
-		public ulong m_SteamID;
+		private readonly ulong m_SteamID;
 
 		public CSteamID(ulong id) {
 			m_SteamID = id;

@@ -11,8 +11,4 @@ public class AccordionElement : Toggle {
 			return m_Accordion;
 		}
 	}
-
-	void Awake() {
-		if (group == null && Accordion != null) group = Accordion.GetComponent<ToggleGroup>();
-	}
 }

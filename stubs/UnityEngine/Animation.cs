@@ -6,30 +6,17 @@ using System.Reflection;
 namespace UnityEngine {
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
 	public sealed class AnimationEvent {
 		public float time;
 		public string functionName;
 		public string stringParameter;
 		public int intParameter;
 		public float floatParameter;
-		public Object objectReferenceParameter;
 	}
 
 	public sealed class AnimationClip : Object {
 		readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 		public float length { get; set; } = 1f;
-		public WrapMode wrapMode { get; set; }
-		public AnimationEvent[] events {
-			get { return m_Events.ToArray(); }
-			set {
-				m_Events.Clear();
-				if (value != null)
-					foreach (var e in value)
-						AddEvent(e);
-			}
-		}
 
 		public void AddEvent(AnimationEvent evt) {
 			int i = m_Events.Count;
@@ -45,26 +32,21 @@ namespace UnityEngine {
 		readonly AnimationClip m_Clip;
 		internal bool playing, fresh;
 		float m_Time;
-		internal float lastTime;
 
 		internal AnimationState(string name, AnimationClip clip) {
 			this.name = name;
 			m_Clip = clip;
-			wrapMode = clip.wrapMode;
 		}
 
 		public string name { get; }
 		public AnimationClip clip { get { return m_Clip; } }
 		public float speed { get; set; } = 1f;
 		public float length { get { return m_Clip.length; } }
-		public bool enabled { get { return playing; } set { playing = value; } }
-		public WrapMode wrapMode { get; set; }
 
 		public float time {
 			get { return m_Time; }
 			set {
 				m_Time = value;
-				lastTime = value;
 				fresh = true;
 			}
 		}
@@ -135,10 +117,8 @@ namespace UnityEngine {
 		}
 
 		public bool Play() { return m_Clip != null && Play(m_Clip.name); }
-		public bool Play(PlayMode mode) { return m_Clip != null && Play(m_Clip.name, mode); }
-		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
-		public bool Play(string animation, PlayMode mode) {
+		public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer) {
 			var state = GetState(animation);
 			if (state == null) {
 				Debug.LogError("The animation state " + animation + " could not be played because it couldn't be found!\nPlease attach an animation clip with the name '" + animation + "' to this animation.");
@@ -154,19 +134,12 @@ namespace UnityEngine {
 				if (state.speed < 0f && state.time <= 0f)
 					state.time = state.length;
 				state.fresh = true;
-				state.lastTime = state.time;
 			}
 			return true;
 		}
 
 		public void Stop() {
 			foreach (var s in States())
-				StopState(s);
-		}
-
-		public void Stop(string name) {
-			var s = GetState(name);
-			if (s != null)
 				StopState(s);
 		}
 
@@ -212,33 +185,13 @@ namespace UnityEngine {
 			float len = s.length, from = s.time, to = from + dt * s.speed;
 			bool inclusive = s.fresh;
 			s.fresh = false;
-			var mode = s.wrapMode;
-			bool loop = mode == WrapMode.Loop || mode == WrapMode.PingPong;
-			if (s.speed >= 0f) {
-				if (loop && len > 0f && to > len) {
-					Fire(s, from, len, inclusive, true);
-					to -= len * (float)Math.Floor(to / len);
-					Fire(s, 0f, to, true, true);
-					s.SetTimeFromTick(to);
-					return;
-				}
+			if (s.speed >= 0f)
 				Fire(s, from, Math.Min(to, len), inclusive, true);
-				s.SetTimeFromTick(to);
-				if (to >= len && mode != WrapMode.ClampForever && s.playing)
-					StopState(s);
-			} else {
-				if (loop && len > 0f && to < 0f) {
-					Fire(s, 0f, from, inclusive, false);
-					to += len * (float)Math.Ceiling(-to / len);
-					Fire(s, to, len, true, false);
-					s.SetTimeFromTick(to);
-					return;
-				}
+			else
 				Fire(s, Math.Max(to, 0f), from, inclusive, false);
-				s.SetTimeFromTick(to);
-				if (to <= 0f && mode != WrapMode.ClampForever && s.playing)
-					StopState(s);
-			}
+			s.SetTimeFromTick(to);
+			if ((s.speed >= 0f ? to >= len : to <= 0f) && s.playing)
+				StopState(s);
 		}
 
 		// Fires the clip's events inside [lo, hi] (the end the clip came from is included only on a fresh start).
@@ -266,7 +219,7 @@ namespace UnityEngine {
 				if (ps.Length == 1) {
 					var pt = ps[0].ParameterType;
 					arg = pt == typeof(string) ? e.stringParameter : pt == typeof(int) ? e.intParameter : pt == typeof(float) ? e.floatParameter
-						: pt == typeof(AnimationEvent) ? e : typeof(Object).IsAssignableFrom(pt) ? (object)e.objectReferenceParameter : null;
+						: pt == typeof(AnimationEvent) ? e : null;
 				}
 				try {
 					m.Invoke(c, ps.Length == 1 ? new[] { arg } : null);

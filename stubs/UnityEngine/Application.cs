@@ -4,12 +4,9 @@ using System.IO;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
 
 	public static class Application {
-		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		public static event LogCallback logMessageReceived;
-
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static string productName { get { return "Garbenex"; } }
@@ -49,12 +46,6 @@ namespace UnityEngine {
 		public static void OpenURL(string url) {
 			LastOpenedURL = url;
 			Debug.Log("OpenURL: " + url);
-		}
-
-		internal static void RaiseLog(string condition, string stackTrace, LogType type) {
-			try {
-				logMessageReceived?.Invoke(condition, stackTrace, type);
-			} catch (Exception) { }
 		}
 
 		internal static void ResetApplication() {

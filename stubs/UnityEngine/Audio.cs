@@ -2,12 +2,11 @@
 namespace UnityEngine {
 	public sealed class AudioClip : Object {
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) {
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -19,8 +18,6 @@ namespace UnityEngine {
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get { return playing; } }
 
 		public float time {
@@ -41,17 +38,14 @@ namespace UnityEngine {
 		}
 
 		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
 		public void Stop() {
 			playing = false;
 			m_Time = 0f;
 		}
 
-		public void Pause() { playing = false; }
-
 		internal override void EngineEnabled() {
-			if (playOnAwake && m_Clip != null && !playing)
+			if (m_Clip != null && !playing)
 				Play();
 		}
 
@@ -59,12 +53,7 @@ namespace UnityEngine {
 			if (!playing || m_Clip == null)
 				return;
 			m_Time += Time.unscaledDeltaTime;
-			float len = m_Clip.length;
-			if (m_Time < len)
-				return;
-			if (loop && len > 0f)
-				m_Time %= len;
-			else
+			if (m_Time >= m_Clip.length)
 				Stop();
 		}
 	}

@@ -3,7 +3,6 @@ namespace UnityEngine {
 	public sealed class Canvas : Behaviour {
 		// The stand-in has no layout to rebuild.
 		public static void ForceUpdateCanvases() { }
-		public int sortingOrder { get; set; }
 	}
 
 	public sealed class CanvasGroup : Behaviour {

@@ -11,25 +11,19 @@ namespace UnityEngine {
 		static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 		static readonly Dictionary<Type, bool> plainStruct = new Dictionary<Type, bool>();
 
-		internal static Object Instantiate(Object original, Transform parent, bool hasParent) {
+		// The original is a GameObject or one of its components; its whole hierarchy is cloned.
+		internal static Object Instantiate(Object original, Transform parent) {
 			if ((object)original == null || original.destroyed)
 				throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-			GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
-			if (srcRoot == null) {
-				var copy = (Object)New(original.GetType());
-				map[original] = copy;
-				CopyFields(original, copy, map);
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
+			GameObject srcRoot = original as GameObject ?? ((Component)original).gameObject;
 			var pairs = new List<KeyValuePair<Component, Component>>();
 			var root = CloneTree(srcRoot, map, pairs);
 			foreach (var p in pairs)
 				CopyFields(p.Key, p.Value, map);
 			root.name = srcRoot.name + "(Clone)";
 			SceneData scene;
-			if (hasParent && parent != null) {
+			if (parent != null) {
 				root.tr.parentT = parent;
 				parent.children.Add(root.tr);
 				scene = parent.go.sceneData;
@@ -145,8 +139,7 @@ namespace UnityEngine {
 				}
 				return nl;
 			}
-			bool deep = (t.IsSerializable && t.Assembly != typeof(object).Assembly) || t.Namespace == "UnityEngine.Events";
-			if (!deep || t.IsDefined(typeof(CompilerGeneratedAttribute), false))
+			if (!t.IsSerializable || t.Assembly == typeof(object).Assembly || t.IsDefined(typeof(CompilerGeneratedAttribute), false))
 				return v;
 			var copy = New(t);
 			map[v] = copy;

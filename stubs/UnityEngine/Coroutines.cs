@@ -4,9 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
@@ -19,12 +17,12 @@ namespace UnityEngine {
 		internal Coroutine() { }
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	public abstract class CustomYieldInstruction : IEnumerator {
 		public abstract bool keepWaiting { get; }
@@ -39,7 +37,7 @@ namespace UnityEngine {
 		public override bool keepWaiting { get { return Time.realtimeSinceStartup + 1e-5f < waitUntil; } }
 	}
 
-	public class AsyncOperation : YieldInstruction {
+	public class AsyncOperation {
 		internal float progressValue;
 		internal bool done;
 		bool allow = true;

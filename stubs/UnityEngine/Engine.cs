@@ -1,6 +1,5 @@
 // Stand-in for the Unity player loop (the Unity engine is not available here): frames, lifecycle messages, destruction.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -115,26 +114,11 @@ namespace UnityEngine {
 				CollectActive(child.go, list);
 		}
 
-		internal static IEnumerable<Object> FindLive(Type type) {
-			if (type == typeof(GameObject)) {
-				var seen = new HashSet<GameObject>();
-				foreach (var c in LiveComponents())
-					if (!c.destroyed && seen.Add(c.go))
-						yield return c.go;
-				yield break;
-			}
-			foreach (var c in LiveComponents())
-				if (!c.destroyed && type.IsInstanceOfType(c))
-					yield return c;
-		}
-
 		internal static void Send(Component c, MethodInfo m) {
 			if (m == null)
 				return;
 			try {
-				var r = m.Invoke(c, null);
-				if (r is IEnumerator e && c is MonoBehaviour mb)
-					mb.StartCoroutine(e);
+				m.Invoke(c, null);
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException ?? e, c);
 			}

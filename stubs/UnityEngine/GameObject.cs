@@ -10,8 +10,6 @@ namespace UnityEngine {
 		[NonSerialized] internal bool activeSelfField = true;
 		[NonSerialized] internal SceneData sceneData;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, SceneManager.TargetScene()) { }
 
 		public GameObject(string name, params Type[] components) : this(name) {
@@ -82,9 +80,8 @@ namespace UnityEngine {
 				return null;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (rt != null && GetComponent(rt) == null)
-						AddComponent(rt);
+				if (GetComponent(req.m_Type0) == null)
+					AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			comps.Add(c);
@@ -132,92 +129,46 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type) {
-			var list = new List<Component>();
-			foreach (var c in comps)
-				if (type.IsInstanceOfType(c))
-					list.Add(c);
-			return list.ToArray();
-		}
-
-		internal void CollectInChildren(Type type, bool includeInactive, List<Component> into, bool firstOnly) {
-			// The game reads children of its hidden states, so the object searched and its
-			// ancestors may be inactive; only an inactive child is skipped.
-			Collect(this, type, includeInactive, into, firstOnly, true);
-		}
-
-		static void Collect(GameObject g, Type type, bool includeInactive, List<Component> into, bool firstOnly, bool root = false) {
+		// The game reads children of its hidden states, so the object searched and its
+		// ancestors may be inactive; only an inactive child is skipped.
+		static void Collect<T>(GameObject g, bool includeInactive, List<T> into, bool firstOnly, bool root = true) {
 			if (!includeInactive && !root && !g.activeSelfField)
 				return;
 			foreach (var c in g.comps)
-				if (type.IsInstanceOfType(c)) {
-					into.Add(c);
+				if (c is T t) {
+					into.Add(t);
 					if (firstOnly)
 						return;
 				}
 			foreach (var child in g.tr.children) {
-				Collect(child.go, type, includeInactive, into, firstOnly);
+				Collect(child.go, includeInactive, into, firstOnly, false);
 				if (firstOnly && into.Count > 0)
 					return;
 			}
 		}
 
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-		public T GetComponentInChildren<T>(bool includeInactive) {
-			var list = new List<Component>();
-			CollectInChildren(typeof(T), includeInactive, list, true);
-			return list.Count > 0 ? (T)(object)list[0] : default(T);
+		public T GetComponentInChildren<T>(bool includeInactive = false) {
+			var list = new List<T>();
+			Collect(this, includeInactive, list, true);
+			return list.Count > 0 ? list[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-		public Component GetComponentInChildren(Type type, bool includeInactive) {
-			var list = new List<Component>();
-			CollectInChildren(type, includeInactive, list, true);
-			return list.Count > 0 ? list[0] : null;
-		}
-
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive) {
-			var list = new List<Component>();
-			CollectInChildren(typeof(T), includeInactive, list, false);
-			var result = new T[list.Count];
-			for (int i = 0; i < result.Length; i++)
-				result[i] = (T)(object)list[i];
-			return result;
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
-			var list = new List<Component>();
-			CollectInChildren(type, includeInactive, list, false);
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
+			var list = new List<T>();
+			Collect(this, includeInactive, list, false);
 			return list.ToArray();
 		}
 
-		public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-
-		public T GetComponentInParent<T>(bool includeInactive) {
-			var c = GetComponentInParent(typeof(T), includeInactive);
-			return c != null ? (T)(object)c : default(T);
+		public T GetComponentInParent<T>() {
+			for (var t = tr; t != null; t = t.parentT)
+				if (t.go.activeInHierarchy)
+					foreach (var c in t.go.comps)
+						if (c is T x)
+							return x;
+			return default(T);
 		}
 
-		public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
-
-		public Component GetComponentInParent(Type type, bool includeInactive) {
-			for (var t = tr; t != null; t = t.parentT) {
-				if (!includeInactive && !t.go.activeInHierarchy)
-					continue;
-				var c = t.go.GetComponent(type);
-				if (c != null)
-					return c;
-			}
-			return null;
-		}
-
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-		public T[] GetComponentsInParent<T>(bool includeInactive) {
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) {
 			var list = new List<T>();
 			for (var t = tr; t != null; t = t.parentT)
 				if (includeInactive || t.go.activeInHierarchy)
@@ -225,17 +176,6 @@ namespace UnityEngine {
 						if (c is T x)
 							list.Add(x);
 			return list.ToArray();
-		}
-
-		// Finds an active GameObject by name or by path ("a/b", "/root/a") in the loaded scenes.
-		public static GameObject Find(string name) {
-			var path = name.Trim('/');
-			foreach (GameObject g in Engine.FindLive(typeof(GameObject))) {
-				var p = g.tr.GetPath();
-				if (p == path || (!name.StartsWith("/") && p.EndsWith("/" + path)))
-					return g;
-			}
-			return null;
 		}
 	}
 }

@@ -24,12 +24,6 @@ namespace UnityEngine {
 				Coroutines.Stop(routine);
 		}
 
-		public void StopCoroutine(IEnumerator routine) {
-			foreach (var co in coroutines.ToArray())
-				if (co.stack.Count > 0 && co.stack.ToArray()[co.stack.Count - 1] == routine)
-					Coroutines.Stop(co);
-		}
-
 		public void StopAllCoroutines() {
 			foreach (var co in coroutines.ToArray())
 				Coroutines.Stop(co);

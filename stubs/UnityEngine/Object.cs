@@ -18,8 +18,6 @@ namespace UnityEngine {
 		internal virtual string GetName() { return m_Name; }
 		internal virtual void SetName(string value) { m_Name = value; }
 
-		public int GetInstanceID() { return instanceId; }
-
 		public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
 
 		public static bool operator ==(Object a, Object b) {
@@ -45,10 +43,8 @@ namespace UnityEngine {
 			return name + " (" + GetType().FullName + ")";
 		}
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, true); }
-		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, true); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent); }
 
 		public static void Destroy(Object obj) {
 			if ((object)obj == null || obj.destroyed || obj.destroyPending)
@@ -83,24 +79,16 @@ namespace UnityEngine {
 		}
 
 		public static T FindObjectOfType<T>() where T : Object {
-			foreach (var o in Engine.FindLive(typeof(T)))
-				return (T)o;
-			return null;
+			var all = FindObjectsOfType<T>();
+			return all.Length > 0 ? all[0] : null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object {
 			var list = new List<T>();
-			foreach (var o in Engine.FindLive(typeof(T)))
-				list.Add((T)o);
+			foreach (var c in Engine.LiveComponents())
+				if (!c.destroyed && c is T t)
+					list.Add(t);
 			return list.ToArray();
 		}
-
-		public static Object FindObjectOfType(Type type) {
-			foreach (var o in Engine.FindLive(type))
-				return o;
-			return null;
-		}
-
-		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindLive(type)).ToArray(); }
 	}
 }

@@ -11,19 +11,17 @@ namespace UnityEngine {
 		public static float deltaTime { get { return Engine.FrameStep * scale; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; internal set; }
 
 		internal static void BeginFrame() {
 			time += deltaTime;
-			unscaledTime += unscaledDeltaTime;
 			realtimeSinceStartup += unscaledDeltaTime;
 		}
 
 		internal static void ResetTime() {
 			scale = 1f;
-			time = unscaledTime = realtimeSinceStartup = 0f;
+			time = realtimeSinceStartup = 0f;
 			frameCount = 0;
 		}
 	}

@@ -11,10 +11,7 @@ namespace UnityEngine {
 		[SerializeField] Vector3 m_LocalEulerAngles;
 		[SerializeField] Vector3 m_LocalScale = Vector3.one;
 
-		public Transform parent {
-			get { return parentT; }
-			set { SetParent(value, true); }
-		}
+		public Transform parent { get { return parentT; } }
 
 		public Transform root {
 			get {
@@ -37,15 +34,9 @@ namespace UnityEngine {
 			m_LocalScale = other.m_LocalScale;
 		}
 
-		public Transform GetChild(int index) {
-			if (index < 0 || index >= children.Count)
-				throw new UnityException("Transform child out of bounds");
-			return children[index];
-		}
+		public Transform GetChild(int index) { return children[index]; }
 
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
-
-		public void SetParent(Transform p) { SetParent(p, true); }
 
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if ((object)p == this || p == parentT)
@@ -81,8 +72,12 @@ namespace UnityEngine {
 				c.SetScene(scene);
 		}
 
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+		public void SetAsLastSibling() {
+			if (parentT != null)
+				MoveLast(parentT.children, this);
+			else if (go.sceneData != null)
+				MoveLast(go.sceneData.roots, go);
+		}
 
 		public int GetSiblingIndex() {
 			if (parentT != null)
@@ -90,36 +85,13 @@ namespace UnityEngine {
 			return go.sceneData != null ? go.sceneData.roots.IndexOf(go) : 0;
 		}
 
-		public void SetSiblingIndex(int index) {
-			if (parentT != null)
-				Move(parentT.children, this, index);
-			else if (go.sceneData != null)
-				Move(go.sceneData.roots, go, index);
-		}
-
-		static void Move<T>(List<T> list, T item, int index) {
+		static void MoveLast<T>(List<T> list, T item) {
 			list.Remove(item);
-			list.Insert(Math.Max(0, Math.Min(index, list.Count)), item);
+			list.Add(item);
 		}
 
-		// Finds a child by name, or a descendant by a path such as "a/b".
-		public Transform Find(string n) {
-			var t = this;
-			foreach (var part in n.Split('/')) {
-				Transform found = null;
-				foreach (var c in t.children)
-					if (c.go.name == part) {
-						found = c;
-						break;
-					}
-				if (found == null)
-					return null;
-				t = found;
-			}
-			return t;
-		}
-
-		internal string GetPath() { return parentT == null ? go.name : parentT.GetPath() + "/" + go.name; }
+		// Finds a child by name.
+		public Transform Find(string n) { return children.Find(c => c.go.name == n); }
 	}
 
 	public sealed class RectTransform : Transform {
@@ -138,11 +110,5 @@ namespace UnityEngine {
 			get { return localPosition; }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
-
-		public Rect rect { get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); } }
-	}
-
-	public class UnityException : Exception {
-		public UnityException(string message) : base(message) { }
 	}
 }

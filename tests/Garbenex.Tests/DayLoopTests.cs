@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Garbenex.Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,16 +18,6 @@ namespace Garbenex.Tests {
 			store.CelMech = cm;
 			store.MemFound = mf;
 			return sm;
-		}
-
-		static object Get(object target, string field) {
-			for (Type t = target.GetType(); t != null; t = t.BaseType) {
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) {
-					return f.GetValue(target);
-				}
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
 		}
 
 		static bool Loaded(string scene) {
@@ -125,7 +114,7 @@ namespace Garbenex.Tests {
 			sm.TransitionToState(sm.DayChangeState);
 			Harness.RunUntil(() => sm.State == (object)sm.BootState && sm.BootState.GetComponent<RollingText>().TextAsset, 10f);
 			Assert.Equal(text, sm.BootState.GetComponent<RollingText>().TextAsset.name);
-			Assert.Equal(scene, Get(sm.BootState, "targetScene"));
+			Assert.Equal(scene, Build.Get<string>(sm.BootState, "targetScene"));
 		}
 
 		[Fact]
@@ -140,7 +129,7 @@ namespace Garbenex.Tests {
 		public void TheEndingsGameOverRecordsItUnlocksAchievementsAndEndsAtTheMainMenuAfterTheCredits() {
 			var sm = NewGame(8, 6, 2, 2);
 			sm.TransitionToState(sm.DayChangeState);
-			Harness.RunUntil(() => sm.State == (object)sm.BootState && (bool)Get(sm.BootState, "rollingTextDone"), 30f);
+			Harness.RunUntil(() => sm.State == (object)sm.BootState && Build.Get<bool>(sm.BootState, "rollingTextDone"), 30f);
 			Input.PressKey(KeyCode.Return);
 			Harness.RunUntil(() => GarbenexGameScene.Instance && GarbenexGameScene.Instance.gameObject.scene.name == "CRADLESGRACES", 10f);
 			Choose(sm, "Option1");

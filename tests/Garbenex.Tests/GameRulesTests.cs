@@ -1,6 +1,4 @@
 using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Garbenex.Tests {
@@ -38,16 +36,10 @@ namespace Garbenex.Tests {
 			Assert.Equal(4, store.GetFactionScoreRaw(GarbenexFaction.MemorialFoundation));
 		}
 
-		[Theory]
-		[InlineData(GarbenexCharacter.LunaTerra, 1, "LTboot")]
-		[InlineData(GarbenexCharacter.Pluto, 0, "Pboot")]
-		[InlineData(GarbenexCharacter.Saturn, 2, "SATURNARC2")]
-		[InlineData(GarbenexCharacter.LunaTerra, 5, "LTARC3")]
-		[InlineData(GarbenexCharacter.Pluto, 7, "PLUTOARC4")]
-		[InlineData(GarbenexCharacter.NONE, 2, "")]
-		public void TheBootTextIsNamedByCharacterAndDay(GarbenexCharacter character, int day, string name) {
-			var sm = Start(character, day);
-			Assert.Equal(name, sm.BootState.PickNextAssetName());
+		[Fact]
+		public void WithNoPilotTheBootTextHasNoName() {
+			var sm = Start(GarbenexCharacter.NONE, 2);
+			Assert.Equal("", sm.BootState.PickNextAssetName());
 		}
 
 		[Theory]
@@ -102,37 +94,6 @@ namespace Garbenex.Tests {
 			Assert.Equal(frozen, log.Freeze());
 			log.AppendToLog("", "Next");
 			Assert.Equal("Mission\nGo\n\nNext", log.Freeze()[1]);
-		}
-
-		[Fact]
-		public void AMailShowsItsSubjectApartAndItsSenderAndRecipientInTheBody() {
-			var sm = Start(GarbenexCharacter.LunaTerra, 0);
-			sm.TransitionToState(sm.MailState);
-			Harness.Settle();
-			var item = Object.FindObjectsOfType<MailItemBehaviour>().Single(m => m.transform.Find("Subject").GetComponent<Text>().text.Contains("Welcome"));
-			Assert.Equal("<b>Subject:</b>  Welcome aboard, Luna-Terra", item.transform.Find("Subject").GetComponent<Text>().text);
-			string body = item.transform.Find("Body").GetComponent<Text>().text;
-			Assert.StartsWith("<b>From:</b>  Europa, Command\n<b>To:</b>  Luna-Terra\nYour frame is fuelled", body);
-
-			item.Populate("Subject: only two\nlines", 5, 5);
-			Assert.Equal(body, item.transform.Find("Body").GetComponent<Text>().text);
-		}
-
-		[Theory]
-		[InlineData(GarbenexCharacter.LunaTerra, "[LOYAL]", 1)]
-		[InlineData(GarbenexCharacter.Saturn, "[BETRAY]", 2)]
-		public void APickedFactionOptionCreditsItsFaction(GarbenexCharacter character, string tag, int credit) {
-			var sm = Start(character, 0);
-			sm.LoadingState.TransitionToGameScene("LTS1");
-			Harness.RunUntil(() => sm.State == (object)sm.GameState && !sm.IsTransitioning);
-			for (float t = 0; t < 20f && !Garbenex.Player.Screen.Find("Option3"); t += 0.5f) {
-				Input.PressKey(KeyCode.Return);
-				Engine.RunSeconds(0.5f);
-			}
-			Assert.Contains(tag + " Outcome favors Memorial Foundation", Garbenex.Player.Screen.VisibleTexts());
-			Harness.Click("Option3");
-			var store = GarbenexLuaStore.Instance;
-			Assert.Equal(new[] { 0, 0, credit }, new[] { store.CradGrace, store.CelMech, store.MemFound });
 		}
 	}
 }

@@ -17,19 +17,32 @@ namespace Garbenex.Tests {
 		}
 
 		[Fact]
-		public void TheTitleCardHoldsItsLogoThenFadesIntoTheMainMenu() {
+		public void TheTitleCardHoldsItsLogoThenCrossfadesIntoTheMainMenuWhoseNewGameLeadsToCharacterSelect() {
 			Harness.Fresh();
 			Garbenex.Player.Scenes.Start();
 			Harness.RunUntil(() => GarbenexStateMachine.Instance && GarbenexStateMachine.Instance.State is TitleCardState);
 			var sm = GarbenexStateMachine.Instance;
 			var card = (Component)sm.State;
+			var menu = sm.MainMenuState;
 			var logo = Garbenex.Player.Build.Get<Image>(card, "logoImage");
 			Engine.RunSeconds(0.3f);
 			Assert.Equal(1f, logo.color.a);
-			Harness.RunUntil(() => logo.color.a < 0.5f);
+			Assert.Same(card, sm.State);
+			Assert.True(card.gameObject.activeSelf);
+			bool bothShown = false;
+			Harness.RunUntil(() => {
+				bothShown |= card.gameObject.activeSelf && menu.gameObject.activeSelf;
+				return logo.color.a < 0.5f;
+			});
 			Assert.IsType<GarbenexMainMenuState>(sm.State);
 			Harness.RunUntil(() => !sm.IsTransitioning);
+			Assert.True(bothShown);
 			Assert.False(card.gameObject.activeSelf);
+			Assert.True(menu.gameObject.activeSelf);
+			Assert.True(sm.TimeInState < 0.5f);
+			Harness.Settle();
+			Harness.Click("NewGame");
+			Assert.IsType<GarbenexCharacterSelectState>(sm.State);
 		}
 
 		[Fact]

@@ -172,6 +172,9 @@ namespace Garbenex.Tests {
 			Harness.Click("Chat");
 			Harness.Click("Mail");
 			Assert.Equal(0.6f, mails[0].GetComponent<CanvasGroup>().alpha);
+			var body = Get<Text>(mails[0], "contentLines").text;
+			mails[0].Populate("Subject: only two\nlines", 5, 5);
+			Assert.Equal(body, Get<Text>(mails[0], "contentLines").text);
 		}
 
 		[Fact]

@@ -3,15 +3,13 @@ using UnityEngine;
 
 namespace ZalnoFen.Audio {
 	/// <summary>
-	/// Makes an AudioSource reachable by name, so plugs elsewhere can play it. The name is the
-	/// override when set, else the GameObject's name; the latest port to wake under a name wins.
+	/// Makes an AudioSource reachable by its GameObject's name, so plugs elsewhere can play it. The
+	/// latest port to wake under a name wins.
 	/// </summary>
 	[ExecuteInEditMode]
 	public class AudioSourceProxyPort : MonoBehaviour {
 		private static readonly Dictionary<string, AudioSourceProxyPort> ports = new Dictionary<string, AudioSourceProxyPort>();
 
-		[SerializeField]
-		protected string nameOverride;
 		[SerializeField]
 		protected AudioSource audioSource;
 
@@ -22,14 +20,15 @@ namespace ZalnoFen.Audio {
 		/// </summary>
 		public static AudioSourceProxyPort GetByName(string name) {
 			AudioSourceProxyPort port;
-			if (name != null && ports.TryGetValue(name, out port) && port) {
+			if (ports.TryGetValue(name, out port) && port) {
 				return port;
 			}
 			return null;
 		}
 
 		protected virtual void Awake() {
-			Register();
+			registeredName = name;
+			ports[registeredName] = this;
 		}
 
 		protected virtual void OnDestroy() {
@@ -37,15 +36,6 @@ namespace ZalnoFen.Audio {
 			if (registeredName != null && ports.TryGetValue(registeredName, out port) && port == this) {
 				ports.Remove(registeredName);
 			}
-		}
-
-		private void Register() {
-			registeredName = PortName;
-			ports[registeredName] = this;
-		}
-
-		public virtual string PortName {
-			get { return !string.IsNullOrEmpty(nameOverride) ? nameOverride : name; }
 		}
 
 		public AudioSource AudioSource {

@@ -10,20 +10,12 @@ namespace ZalnoFen.Audio {
 		private static readonly List<Conductor> conductors = new List<Conductor>();
 
 		[SerializeField]
-		protected string nameOverride;
-		[SerializeField]
 		protected AudioSourceProxyPort[] ports = new AudioSourceProxyPort[0];
 		[SerializeField]
 		protected AudioClip[] clips = new AudioClip[0];
-		[SerializeField]
-		protected float volume = 1f;
 
 		private AudioSourceProxyPort current;
 		private readonly Dictionary<AudioSourceProxyPort, int> fades = new Dictionary<AudioSourceProxyPort, int>();
-
-		public string ConductorName {
-			get { return !string.IsNullOrEmpty(nameOverride) ? nameOverride : name; }
-		}
 
 		public string CurrentClipName {
 			get { return current && current.AudioSource && current.AudioSource.clip ? current.AudioSource.clip.name : null; }
@@ -34,13 +26,7 @@ namespace ZalnoFen.Audio {
 		/// </summary>
 		public static Conductor GetByName(string name) {
 			conductors.RemoveAll(c => !c);
-			return conductors.Find(c => c.ConductorName == name);
-		}
-
-		protected virtual void Awake() {
-			if (ports == null || ports.Length == 0) {
-				ports = GetComponentsInChildren<AudioSourceProxyPort>(true);
-			}
+			return conductors.Find(c => c.name == name);
 		}
 
 		protected virtual void OnEnable() {
@@ -60,11 +46,11 @@ namespace ZalnoFen.Audio {
 		public void TransitionTo(string clipName, float duration) {
 			var clip = System.Array.Find(clips, c => c && c.name == clipName);
 			if (!clip) {
-				Debug.LogWarning("Conductor " + ConductorName + " has no clip named " + clipName);
+				Debug.LogWarning("Conductor " + name + " has no clip named " + clipName);
 			}
 
 			if (clip && current && current.AudioSource && current.AudioSource.clip == clip) {
-				FadeTo(current, volume, duration, LeanTweenType.linear);
+				FadeTo(current, 1f, duration, LeanTweenType.linear);
 				return;
 			}
 
@@ -82,18 +68,18 @@ namespace ZalnoFen.Audio {
 				return;
 			}
 
-			var next = System.Array.Find(ports, p => p && p != current && !IsFading(p) && !IsPlaying(p))
+			var next = System.Array.Find(ports, p => p && !IsFading(p) && !IsPlaying(p))
 				?? System.Array.Find(ports, p => p);
 			if (!next) {
-				Debug.LogWarning("Conductor " + ConductorName + " has no audio port");
+				Debug.LogWarning("Conductor " + name + " has no audio port");
 				return;
 			}
 			CancelFade(next);
 			next.AudioSource.clip = clip;
-			next.Volume = duration > 0f ? 0f : volume;
+			next.Volume = duration > 0f ? 0f : 1f;
 			next.Play();
 			current = next;
-			FadeTo(next, volume, duration, LeanTweenType.linear);
+			FadeTo(next, 1f, duration, LeanTweenType.linear);
 		}
 
 		/// <summary>

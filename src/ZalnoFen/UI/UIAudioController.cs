@@ -33,9 +33,6 @@ namespace ZalnoFen.UI {
 				Debug.LogWarning("UIAudioController has no sound at index " + index);
 				return;
 			}
-			if (!source) {
-				source = GetComponent<AudioSource>();
-			}
 			source.PlayOneShot(clips[index]);
 		}
 	}

@@ -16,8 +16,7 @@ namespace ZalnoFen.UI {
 	/// </summary>
 	[RequireComponent(typeof(CanvasGroup))]
 	public abstract class ZalnoFenMenuDialog<T> : MenuDialog where T : OptionPayload {
-		[SerializeField]
-		protected string autosaveName = "auto";
+		private const string AutosaveName = "auto";
 
 		protected bool buttonClicked;
 		protected List<T> livePayloads = new List<T>();
@@ -62,7 +61,7 @@ namespace ZalnoFen.UI {
 				if (!SuppressAnimations) {
 					StartCoroutine(AnimateButtonEntry(button, addedCount - 1));
 				}
-				if (!SuppressSave && autosaveFrame != Time.frameCount && !string.IsNullOrEmpty(autosaveName)) {
+				if (!SuppressSave && autosaveFrame != Time.frameCount) {
 					autosaveFrame = Time.frameCount;
 					StartCoroutine(Autosave());
 				}
@@ -131,7 +130,7 @@ namespace ZalnoFen.UI {
 		/// </summary>
 		public void Restore(IList<T> payloads) {
 			ClearImmediate();
-			if (payloads == null || payloads.Count == 0) {
+			if (payloads.Count == 0) {
 				return;
 			}
 			gameObject.SetActive(true);
@@ -177,7 +176,7 @@ namespace ZalnoFen.UI {
 				SaveDepot.Instance.IsLoading || SaveDepot.Instance.IsSaving) {
 				yield break;
 			}
-			SaveDepot.Instance.Save(autosaveName, SaveDepot.SaveMode.File);
+			SaveDepot.Instance.Save(AutosaveName, SaveDepot.SaveMode.File);
 		}
 	}
 }

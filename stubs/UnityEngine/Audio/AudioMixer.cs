@@ -12,7 +12,5 @@ namespace UnityEngine.Audio {
 		}
 
 		public bool GetFloat(string name, out float value) { return exposed.TryGetValue(name, out value); }
-
-		public bool ClearFloat(string name) { return exposed.Remove(name); }
 	}
 }

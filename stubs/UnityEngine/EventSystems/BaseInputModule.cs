@@ -3,8 +3,6 @@ namespace UnityEngine.EventSystems;
 
 [RequireComponent(typeof(EventSystem))]
 public abstract class BaseInputModule : UIBehaviour {
-	protected EventSystem eventSystem => GetComponent<EventSystem>();
-
 	// Called once a frame by the EventSystem for its current module.
 	public virtual void Process() { }
 

@@ -20,10 +20,6 @@ public class BaseEventData {
 		this.eventSystem = eventSystem;
 	}
 
-	public bool used { get; private set; }
-	public void Use() { used = true; }
-	public BaseInputModule currentInputModule => eventSystem ? eventSystem.currentInputModule : null;
-
 	public GameObject selectedObject {
 		get { return eventSystem ? eventSystem.currentSelectedGameObject : null; }
 		set { if (eventSystem) eventSystem.SetSelectedGameObject(value); }

@@ -11,13 +11,7 @@ public class EventSystem : UIBehaviour {
 	}
 
 	// The first enabled EventSystem, as in Unity.
-	public static EventSystem current {
-		get { return systems.Count > 0 ? systems[0] : null; }
-		set {
-			systems.Remove(value);
-			if (value != null) systems.Insert(0, value);
-		}
-	}
+	public static EventSystem current => systems.Count > 0 ? systems[0] : null;
 
 	GameObject selected;
 	BaseInputModule module;

@@ -26,10 +26,6 @@ public class UnityEvent : UnityEventBase {
 		listeners.Add(call);
 	}
 
-	public void RemoveListener(UnityAction call) {
-		listeners.Remove(call);
-	}
-
 	public void Invoke() {
 		foreach (var d in Snapshot()) {
 			((UnityAction)d)();
@@ -41,10 +37,6 @@ public class UnityEvent : UnityEventBase {
 public class UnityEvent<T0> : UnityEventBase {
 	public void AddListener(UnityAction<T0> call) {
 		listeners.Add(call);
-	}
-
-	public void RemoveListener(UnityAction<T0> call) {
-		listeners.Remove(call);
 	}
 
 	public void Invoke(T0 arg0) {

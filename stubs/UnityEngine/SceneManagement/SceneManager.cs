@@ -6,8 +6,6 @@ namespace UnityEngine.SceneManagement {
 	public enum LoadSceneMode { Single, Additive }
 
 	internal sealed class SceneData {
-		static int nextHandle;
-		internal readonly int handle = ++nextHandle;
 		internal string name, path;
 		internal int buildIndex = -1;
 		internal bool loaded;
@@ -21,15 +19,11 @@ namespace UnityEngine.SceneManagement {
 		public string name { get { return data?.name; } }
 		public string path { get { return data != null ? data.path : ""; } }
 		public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
-		public bool isLoaded { get { return data != null && data.loaded; } }
-		public int handle { get { return data != null ? data.handle : 0; } }
-		public bool IsValid() { return data != null; }
-		public GameObject[] GetRootGameObjects() { return data != null ? data.roots.ToArray() : new GameObject[0]; }
 
 		public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
 		public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
 		public override bool Equals(object other) { return other is Scene s && s.data == data; }
-		public override int GetHashCode() { return handle; }
+		public override int GetHashCode() { return data != null ? data.GetHashCode() : 0; }
 		public override string ToString() { return name; }
 	}
 
@@ -65,19 +59,13 @@ namespace UnityEngine.SceneManagement {
 			return new Scene(scenes[index]);
 		}
 
-		public static Scene GetActiveScene() { return new Scene(active); }
-
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Enqueue(sceneName, mode, false); }
 
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Enqueue(sceneName, mode, true)?.op; }
 
 		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return Unload(scenes.Find(s => s.loaded && s.buildIndex == sceneBuildIndex)); }
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return Unload(scenes.Find(s => s.loaded && (s.name == sceneName || s.path == "Assets/" + sceneName + ".unity"))); }
-		public static AsyncOperation UnloadSceneAsync(Scene scene) { return Unload(scene.data != null && scenes.Contains(scene.data) ? scene.data : null); }
 
 		static AsyncOperation Unload(SceneData sd) {
 			if (sd == null) {

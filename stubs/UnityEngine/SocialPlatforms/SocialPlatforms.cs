@@ -2,7 +2,7 @@
 using System;
 
 namespace UnityEngine.SocialPlatforms {
-	public enum UserState { Online = 0, Online_And_Away = 1, Online_And_Busy = 2, Offline = 3, Playing = 4 }
+	public enum UserState { Playing = 4 }
 
 	public interface ISocialPlatform {
 		ILocalUser localUser { get; }

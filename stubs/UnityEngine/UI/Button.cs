@@ -11,10 +11,7 @@ public class Button : Selectable, ISubmitHandler {
 
 	ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-	public ButtonClickedEvent onClick {
-		get { return m_OnClick; }
-		set { m_OnClick = value; }
-	}
+	public ButtonClickedEvent onClick => m_OnClick;
 
 	// A submit press clicks the button when it is active and interactable.
 	public virtual void OnSubmit(BaseEventData eventData) {

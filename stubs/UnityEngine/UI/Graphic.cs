@@ -12,5 +12,5 @@ public abstract class Graphic : UIBehaviour {
 		set { m_Color = value; }
 	}
 
-	public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
+	public RectTransform rectTransform => transform as RectTransform;
 }

@@ -2,5 +2,4 @@
 namespace UnityEngine.UI;
 
 public class RawImage : Graphic {
-	public Texture texture { get; set; }
 }

@@ -15,10 +15,6 @@ public class Selectable : UIBehaviour, IMoveHandler {
 		return true;
 	}
 
-	public virtual void Select() {
-		if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
-	}
-
 	// Automatic navigation, simplified: Up/Left go to the previous and Down/Right to the next
 	// active interactable Selectable among the siblings.
 	public virtual void OnMove(AxisEventData eventData) {

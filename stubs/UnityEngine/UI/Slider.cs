@@ -25,28 +25,25 @@ public class Slider : Selectable {
 		set { m_MaxValue = value; Set(m_Value); }
 	}
 
-	public bool wholeNumbers { get; set; }
-
 	public virtual float value {
 		get { return m_Value; }
 		set { Set(value); }
 	}
 
-	protected virtual void Set(float input, bool sendCallback = true) {
+	void Set(float input) {
 		float v = Math.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-		if (wholeNumbers) v = MathF.Round(v);
 		if (m_Value == v) return;
 		m_Value = v;
-		if (sendCallback) onValueChanged.Invoke(v);
+		onValueChanged.Invoke(v);
 	}
 
-	// Left/Right step the value by a tenth of the range (one when whole numbers); Up/Down navigate.
+	// Left/Right step the value by a tenth of the range; Up/Down navigate.
 	public override void OnMove(AxisEventData eventData) {
 		if (!IsActive() || !IsInteractable() || (eventData.moveDir != MoveDirection.Left && eventData.moveDir != MoveDirection.Right)) {
 			base.OnMove(eventData);
 			return;
 		}
-		float step = wholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f;
+		float step = (m_MaxValue - m_MinValue) * 0.1f;
 		value += eventData.moveDir == MoveDirection.Right ? step : -step;
 	}
 }

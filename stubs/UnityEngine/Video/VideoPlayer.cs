@@ -27,7 +27,6 @@ public class VideoPlayer : Behaviour {
 
 	public double length { get; set; }
 	public double time { get; set; }
-	public bool isLooping { get; set; }
 	public bool isPrepared { get; private set; }
 	public bool isPlaying { get; private set; }
 
@@ -102,13 +101,9 @@ public class VideoPlayer : Behaviour {
 		}
 		time += Time.unscaledDeltaTime;
 		if (time < length) return;
-		if (isLooping) {
-			time %= length;
-		} else {
-			time = length;
-			isPlaying = false;
-			busy.Remove(this);
-		}
+		time = length;
+		isPlaying = false;
+		busy.Remove(this);
 		loopPointReached?.Invoke(this);
 	}
 }
