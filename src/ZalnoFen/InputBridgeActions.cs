@@ -1,3 +1,4 @@
+using InControl;
 using UnityEngine;
 
 namespace ZalnoFen {
@@ -8,16 +9,16 @@ namespace ZalnoFen {
 		/// <summary>
 		/// Advance, confirm, speed up: Return, keypad Enter or Space.
 		/// </summary>
-		public readonly InputBridgeAction Submit = new InputBridgeAction(KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space);
+		public readonly PlayerAction Submit = new PlayerAction(KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space);
 
 		/// <summary>
 		/// Back out: Escape or Backspace.
 		/// </summary>
-		public readonly InputBridgeAction Cancel = new InputBridgeAction(KeyCode.Escape, KeyCode.Backspace);
+		public readonly PlayerAction Cancel = new PlayerAction(KeyCode.Escape, KeyCode.Backspace);
 
 		/// <summary>
 		/// The command (menu) button: Tab.
 		/// </summary>
-		public readonly InputBridgeAction Command = new InputBridgeAction(KeyCode.Tab);
+		public readonly PlayerAction Command = new PlayerAction(KeyCode.Tab);
 	}
 }

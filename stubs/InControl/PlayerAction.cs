@@ -7,12 +7,13 @@ namespace InControl;
 public class PlayerAction {
 	readonly KeyCode[] keys;
 
-	internal PlayerAction(params KeyCode[] keys) {
+	public PlayerAction(params KeyCode[] keys) {
 		this.keys = keys;
 	}
 
 	public bool WasPressed => System.Array.Exists(keys, Input.GetKeyDown);
-	internal float Value => System.Array.Exists(keys, Input.GetKey) ? 1f : 0f;
+	public bool IsPressed => System.Array.Exists(keys, Input.GetKey);
+	internal float Value => IsPressed ? 1f : 0f;
 
 	// Held on the last frame: still held and not pressed this frame, or released this frame.
 	internal float LastValue => System.Array.Exists(keys, k => (Input.GetKey(k) && !Input.GetKeyDown(k)) || Input.GetKeyUp(k)) ? 1f : 0f;
