@@ -392,7 +392,7 @@ namespace Garbenex.Player {
 			Set(log, "scrollRect", Scroll(go, out var content));
 			Set(log, "appendToHere", content);
 			Set(log, "darkenRoot", Obj("Darken", go));
-			Btn("LogBack", go, "Back", log, "OnBackClicked");
+			Set(log, "backButtonRoot", Btn("LogBack", go, "Back", log, "OnBackClicked").gameObject);
 			Set(log, "logCategorySeperatorPrefab", Prefab("LogSeparator"));
 			var group = Prefab("LogGroup");
 			Add<AccordionElement>(group);

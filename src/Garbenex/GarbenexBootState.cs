@@ -101,6 +101,11 @@ namespace Garbenex {
         }
 
         public void OnContinueClicked() {
+            if (!GarbenexStateMachine.Instance.IsTransitioning &&
+                GarbenexStateMachine.Instance.State == this &&
+                rollingTextDone) {
+                TimeToLeave();
+            }
         }
 
         /// <summary>

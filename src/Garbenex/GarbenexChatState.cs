@@ -388,6 +388,7 @@ namespace Garbenex
             Button channelClosedButton = channelClosed.GetComponentInChildren<Button>();
             Text channelClosedText = channelClosed.GetComponentInChildren<Text>();
             channelClosedText.text = "Channel Closed";
+            channelClosedButton.onClick.AddListener(ChannelClosedClicked);
 
             keyboardRoot.SetActive(false);
 

@@ -58,6 +58,17 @@ namespace Garbenex
       base.Awake();
     }
 
+    /// <summary>
+    /// Inside a game scene the log is laid over the mission with its own Back button; before a
+    /// mission it is one of the sidebar's screens.
+    /// </summary>
+    protected override void WillShow() {
+      var inGame = GarbenexGameScene.Instance;
+      darkenRoot.SetActive(inGame);
+      backButtonRoot.SetActive(inGame);
+      Sidebar.SetVisibility(!inGame);
+    }
+
     protected override void DidShow() {
       scrollRect.verticalNormalizedPosition = 0.0f;
     }

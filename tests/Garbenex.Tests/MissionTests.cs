@@ -174,6 +174,8 @@ namespace Garbenex.Tests {
 			Harness.Click("GameLog");
 			Assert.Same(sm.LogRollState, sm.State);
 			Assert.Contains("DAY 1 | MISSION: SALVAGE RUN", Screen.VisibleTexts());
+			Assert.True(sm.LogRollState.transform.Find("Darken").gameObject.activeSelf);
+			Assert.Null(Screen.Find("Missions"));
 			Harness.Click("LogBack");
 			Assert.Same(sm.GameState, sm.State);
 			Assert.NotNull(Screen.Find("GameOptions"));

@@ -82,6 +82,10 @@ namespace Garbenex.Tests {
 			Harness.RunUntil(() => border.IsPlaying("FlickerIn"));
 			Assert.False(sm.BootState.GetComponent<CanvasGroup>().interactable);
 			var text = sm.BootState.GetComponent<RollingText>();
+			Harness.RunUntil(() => sm.BootState.GetComponent<CanvasGroup>().interactable);
+			Assert.Null(PlayerScreen.Click("Continue"));
+			Engine.RunFrame();
+			Assert.Same(sm.BootState, sm.State);
 			Harness.RunUntil(() => text.HasQueuedSceneTransition && !text.IsRunning);
 			Assert.Equal("Salone", text.QueuedScene);
 			var lines = Get<RectTransform>(text, "contentTransform").GetComponentsInChildren<Text>().Select(t => t.text).ToList();
@@ -90,7 +94,7 @@ namespace Garbenex.Tests {
 			Assert.Contains(groups, g => Get<Text>(g, "headerText").text.Contains("BOOTUP: Saturn", StringComparison.OrdinalIgnoreCase));
 			Engine.RunSeconds(2f);
 			Assert.Same(sm.BootState, sm.State);
-			Input.PressKey(KeyCode.Return);
+			Harness.Click("Continue");
 			Harness.RunUntil(() => sm.State is GarbenexGameState && GameScene.Instance);
 			Assert.Equal("Salone", GameScene.Instance.gameObject.scene.name);
 		}
@@ -146,6 +150,7 @@ namespace Garbenex.Tests {
 			foreach (var (button, screen) in route) {
 				Harness.Click(button);
 				Assert.Same(screen(), sm.State);
+				if (button == "Log") Assert.Null(PlayerScreen.Find("LogBack"));
 			}
 		}
 
@@ -204,6 +209,8 @@ namespace Garbenex.Tests {
 			Assert.Equal(new[] { "CrewLine(Clone)", "PilotLine(Clone)", "CrewLine(Clone)", "PilotLine(Clone)", "ChannelClosed(Clone)" }, lines);
 			Assert.True(Shows("Channel Closed"));
 			Assert.True(chat.ChatDone);
+			Harness.Click("ChannelClosed");
+			Assert.Same(sm.MissionSelectState, sm.State);
 		}
 
 		[Fact]
