@@ -66,11 +66,8 @@ namespace Garbenex {
         /// state is current and not transitioning.
         /// </summary>
         public override void Update() {
-            if (!GarbenexStateMachine.Instance.IsTransitioning && 
-                GarbenexStateMachine.Instance.State == this && 
-                rollingTextDone && 
-                InputDown) {
-                TimeToLeave();
+            if (InputDown) {
+                OnContinueClicked();
             }
         }
 
@@ -101,8 +98,8 @@ namespace Garbenex {
         }
 
         public void OnContinueClicked() {
-            if (!GarbenexStateMachine.Instance.IsTransitioning &&
-                GarbenexStateMachine.Instance.State == this &&
+            if (!GarbenexStateMachine.Instance.IsTransitioning && 
+                GarbenexStateMachine.Instance.State == this && 
                 rollingTextDone) {
                 TimeToLeave();
             }
