@@ -165,6 +165,9 @@ namespace Garbenex
             if (!Running || Dismissing) return;
 
             Dismissing = true;
+            // Cancels a fade-in still running, so its callbacks cannot show the overlay again.
+            LeanTween.cancel(gameObject);
+            Presenting = false;
             CanvasGroup.interactable = false;
             CanvasGroup.blocksRaycasts = false;
             LeanTween.value(gameObject, (f) =>

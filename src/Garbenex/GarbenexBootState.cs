@@ -164,7 +164,7 @@ namespace Garbenex {
                 Debug.Log($"Picking next text asset named: {nextAssetName}");
 
                 if (!string.IsNullOrEmpty(nextAssetName)) {
-                    PrepForTransition(nextTextAssetName: nextAssetName);
+                    PrepForTransition(targetScene: targetScene, nextTextAssetName: nextAssetName);
                 }
             }
 

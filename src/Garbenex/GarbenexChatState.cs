@@ -470,11 +470,11 @@ namespace Garbenex
                 return;
             }
 
-            // A day outside 0 to 7 gives a null asset, and the name comparison below then throws.
+            // A day outside 0 to 7 gives a null asset, which leaves the shown chat as it is.
             targetTextAsset = contents.GetTextAssetForDay(day);
             // Uses the field, not the RollingText property, so it expects Awake to have filled it
             // first.
-            if (rollingText.TextAsset &&
+            if (rollingText.TextAsset && targetTextAsset &&
                 rollingText.TextAsset.name != targetTextAsset.name)
             {
                 chatDone = false;

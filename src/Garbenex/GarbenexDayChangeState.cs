@@ -64,10 +64,10 @@ namespace Garbenex
                 Time.timeScale = 1f;
                 WaitIsOver();
             }
-            else if (InputHeld)
+            else
             {
                 // Held input doubles the clock, so the wait passes in half the real time.
-                Time.timeScale = 2f;
+                Time.timeScale = InputHeld ? 2f : 1f;
             }
 	    }
 

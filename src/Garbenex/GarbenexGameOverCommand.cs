@@ -44,6 +44,6 @@ namespace Garbenex
       }
     }
 
-    public override Color GetButtonColor() { return new Color(126f, 0f, 0f, 1f); }
+    public override Color GetButtonColor() { return new Color32(126, 0, 0, 255); }
   }
 }

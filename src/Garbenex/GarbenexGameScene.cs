@@ -171,7 +171,7 @@ namespace Garbenex
       else if (PlutoIsUpperLeft)
       {
         ResetFromTo(ulRoot, plutoRoot);
-        ResetFromTo(lrRoot, marsRoot);
+        ResetFromTo(llRoot, marsRoot);
         ResetFromTo(lrRoot, ltRoot);
       }
       else {

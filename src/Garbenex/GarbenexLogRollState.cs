@@ -194,13 +194,14 @@ namespace Garbenex
         return;
       }
 
+      content = content.Trim().Replace("<i>", string.Empty).Replace("</i>", string.Empty);
       var final = string.IsNullOrEmpty(characterName)
         ? content
-        : string.Format("<b>{0}</b>\n{1}", characterName, content);
+        : string.Format("<b>{0}</b>\n{1}", characterName.ToUpper(), content);
       // Assumes lastStartingIdx still falls inside the current text; it is reset to 0 whenever a
       // new group starts.
       var left = this.liveGroup.ContentText.Substring(0, this.lastStartingIdx);
-      var newContent = left + "\n\n" + final;
+      var newContent = left.Length > 0 ? left + "\n\n" + final : final;
       this.liveGroup.ContentText = newContent;
     }
   }

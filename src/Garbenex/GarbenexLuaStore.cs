@@ -152,8 +152,7 @@ namespace Garbenex
 
     public void SetCharacter(GarbenexCharacter character)
     {
-      // Luna-Terra is stored with its hyphen, the form CharacterIsLunaTerra compares with; the
-      // others use the enum name.
+      // Luna-Terra is stored with its hyphen; the others use the enum name.
       if (character == GarbenexCharacter.LunaTerra) {
         SetString("Character", "Luna-Terra");
       } else {
@@ -207,7 +206,7 @@ namespace Garbenex
     {
       get
       {
-        return GetString("Character", string.Empty) == "Luna-Terra";
+        return GetCharacter() == GarbenexCharacter.LunaTerra;
       }
     }
 

@@ -50,7 +50,7 @@ namespace Garbenex
     [UE.SerializeField]
     private float attractModeWaitTime = 90f;
 
-    private bool runAttractMode;
+    private bool runAttractMode = true;
     [UE.SerializeField]
     private bool forceAttractModeTransition;
 

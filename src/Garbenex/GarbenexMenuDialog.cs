@@ -79,6 +79,7 @@ namespace Garbenex {
       this.resultRoot.gameObject.SetActive(false);
       ResultFactionTextGroup.alpha = 0f;
       ResultFactionTaglineGroup.alpha = 0f;
+      this.BorderAlpha = 1f;
     }
 
     public override bool AddOption(string text, bool interactable, Fungus.Block targetBlock) {
@@ -123,6 +124,7 @@ namespace Garbenex {
 
           currentButton.gameObject.SetActive(true);
           currentButton.interactable = interactable;
+          currentButton.GetComponent<CanvasGroup>().alpha = 1f;
           // Only moves selection when nothing in this menu is selected yet, so the first
           // interactable option gets focus and later ones do not steal it.
           if (interactable && this.autoSelectFirstButton) {
@@ -182,7 +184,7 @@ namespace Garbenex {
           });
           // The payload keeps the block name rather than the block, so a restored menu can find
           // the block again in the current flowchart.
-          livePayloads.Add(new GarbenexOptionPayload(i, text, interactable, targetBlock.BlockName, faction));
+          livePayloads.Add(new GarbenexOptionPayload(i, text, interactable, targetBlock != null ? targetBlock.BlockName : null, faction));
           addedCount++;
           return currentButton;
         }

@@ -92,6 +92,8 @@ namespace Garbenex {
                 GarbenexStateMachine.Instance.State != this ||
                 !InputHeld) {
                 Time.timeScale = 1.0F;
+            } else {
+                Time.timeScale = timescaleFactor;
             }
         }
 

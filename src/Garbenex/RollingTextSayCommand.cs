@@ -49,14 +49,12 @@ namespace Garbenex
         displayText = displayText.Replace(ct.TagStartSymbol, ct.ReplaceTagStartWith);
 
         if (ct.TagEndSymbol != string.Empty && ct.ReplaceTagEndWith != string.Empty) {
-          displayText = displayText.Replace(ct.TagEndSymbol, ct.ReplaceTagStartWith);
+          displayText = displayText.Replace(ct.TagEndSymbol, ct.ReplaceTagEndWith);
         }
       }
       displayText = flowchart.SubstituteVariables(displayText);
 
-      // The line is added as storyText, so the substituted displayText does not reach the rolling
-      // text.
-      RollingText.AddLine(storyText);
+      RollingText.AddLine(displayText);
 
       // A line that neither blocks other actions nor waits for a click continues at once.
       if (!isSentinel && !waitForClick) {

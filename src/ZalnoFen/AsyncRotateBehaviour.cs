@@ -5,7 +5,7 @@ namespace ZalnoFen {
 
 	public class AsyncRotateBehaviour : AsyncBehaviour {
 		[SerializeField]
-		private MaybeVector3 cachedEulerAngles = new MaybeVector3( 0f, 0f, 0f );
+		private MaybeVector3 cachedEulerAngles;
 
 		private Vector3 targetRotation;
 
@@ -21,8 +21,7 @@ namespace ZalnoFen {
 		protected override void Initialize() {
 			base.Initialize();
 
-			// The serialized angles, when set, replace the scene rotation; the default is zero on
-			// all axes.
+			// The serialized angles, when set, replace the scene rotation.
 			Rotation = cachedEulerAngles.Mask( Rotation );
 			TargetRotation = Rotation;
 		}

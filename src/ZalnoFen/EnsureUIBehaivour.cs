@@ -20,7 +20,8 @@ namespace ZalnoFen
 
             Debug.Log("EnsureUIBehaviour: found ui scene? " + found);
 
-            if(!found)
+            // The runtime scene loader works only in play mode.
+            if(!found && Application.isPlaying)
             {
                 if(string.IsNullOrEmpty(UIScenePath))
                 {

@@ -6,14 +6,14 @@ namespace ZalnoFen {
 	/// <summary>
 	/// Runtime asset database. Manage objects in the asset database at runtime.
 	/// </summary>
-	public class RuntimeAssetDatabase : ScriptableObject, IEnumerable<KeyValuePair<int, UnityEngine.Object>> {
+	public class RuntimeAssetDatabase : ScriptableObject, IEnumerable<KeyValuePair<int, UnityEngine.Object>>, ISerializationCallbackReceiver {
 		/// Use a hashtable for runtime lookups
-		private Dictionary<int, UnityEngine.Object> assetDbById;
+		private Dictionary<int, UnityEngine.Object> assetDbById = new Dictionary<int, UnityEngine.Object>();
 		/// <summary>
 		/// Reverse map kept in step with assetDbById so lookups by object cost the same as lookups
 		/// by id.
 		/// </summary>
-		private Dictionary<UnityEngine.Object, int> assetDbByObject;
+		private Dictionary<UnityEngine.Object, int> assetDbByObject = new Dictionary<UnityEngine.Object, int>();
 
 		/// Serialize as lists
 		[HideInInspector]
@@ -125,7 +125,7 @@ namespace ZalnoFen {
 		/// <remarks>
 		/// Internal use only.
 		/// </remarks>
-		internal void OnBeforeSerialize(){
+		public void OnBeforeSerialize(){
 			// The lists are rebuilt from the dictionary each time, so they hold only a snapshot
 			// for Unity to write.
 			ids.Clear ();
@@ -142,9 +142,8 @@ namespace ZalnoFen {
 		/// <remarks>
 		/// Internal use only.
 		/// </remarks>
-		internal void OnAfterDeserialize(){
-			// The dictionaries exist only after this runs; lookups before deserialization meet
-			// null dictionaries.
+		public void OnAfterDeserialize(){
+			// Replaces the dictionaries with what the lists held.
 			assetDbById = new Dictionary<int, UnityEngine.Object> (ids.Count);
 			assetDbByObject = new Dictionary<UnityEngine.Object, int> (ids.Count);
 			for(int i = 0; i < ids.Count; i++){

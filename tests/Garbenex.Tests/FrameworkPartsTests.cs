@@ -60,6 +60,35 @@ namespace Garbenex.Tests {
 			Assert.Equal(1f, actor.Scale2.x, 3);
 			actor.LoadStash();
 			Assert.Equal("angry", actor.ImageName);
+			var turned = Obj("Turned");
+			turned.transform.localEulerAngles = new Vector3(0f, 0f, 30f);
+			Assert.Equal(30f, turned.AddComponent<AsyncRotateBehaviour>().Rotation.z, 3);
+		}
+
+		[Fact]
+		public void ATakeoverDismissedWhileFadingInEndsHidden() {
+			AnimationTakeover takeover = null;
+			Scene(() => {
+				var scroll = Make<ScrollRect>("Scroll");
+				scroll.content = Make<CanvasGroup>("Content", scroll).GetComponent<RectTransform>();
+				takeover = Make<AnimationTakeover>("Takeover");
+				Harness.Set(takeover, "scrollRect", scroll);
+				Harness.Set(takeover, "fakeContent", Obj("Fake"));
+				Anim(takeover.gameObject, Clip("Scrub", 10f));
+			});
+			takeover.RunAnimation();
+			Engine.RunSeconds(1.5f);
+			takeover.Dismiss();
+			Engine.RunSeconds(2f);
+			var group = takeover.GetComponent<CanvasGroup>();
+			Assert.Equal((0f, false, false, false), (group.alpha, group.blocksRaycasts, takeover.Running, takeover.Presenting));
+		}
+
+		[Fact]
+		public void ARuntimeAssetDatabaseAnswersLookupsBeforeAnyLoad() {
+			var db = new RuntimeAssetDatabase();
+			Assert.False(db.HasObject(db));
+			Assert.Null(db.GetObject(1));
 		}
 
 		[Fact]

@@ -34,6 +34,9 @@ namespace Garbenex.Tests {
 			store.CradGrace = 4;
 			Assert.True(store.FactionTie && !store.CradGraceWon);
 			Assert.Equal(4, store.GetFactionScoreRaw(GarbenexFaction.MemorialFoundation));
+			store.SetString("Character", "LT");
+			store.SelectedMF();
+			Assert.Equal(5, store.MemFound);
 		}
 
 		[Fact]

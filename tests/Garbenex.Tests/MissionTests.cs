@@ -110,7 +110,11 @@ namespace Garbenex.Tests {
 			Assert.Equal(before + 2, GarbenexLuaStore.Instance.CradGrace);
 			Assert.True(Achieved("GARBENEX_DECISION"));
 			Assert.Equal(0, GameScene.Instance.Flowchart.FindBlock("MemorialFoundation").GetExecutionCount());
-			Assert.Equal(0f, GameScene.Instance.GetComponentInChildren<GarbenexMenuDialog>(true).GetComponent<CanvasGroup>().alpha);
+			var menu = GameScene.Instance.GetComponentInChildren<GarbenexMenuDialog>(true);
+			Assert.Equal(0f, menu.GetComponent<CanvasGroup>().alpha);
+			// A later faction option with no block is still added.
+			menu.SetActive(true);
+			Assert.True(menu.AddOption("Hold position", true, null, GarbenexFaction.MemorialFoundation));
 		}
 
 		[Fact]
@@ -133,6 +137,11 @@ namespace Garbenex.Tests {
 		[Fact]
 		public void EachCommandReachesItsTargetAndWaitsAsSet() {
 			Play("LTS1");
+			var bold = new GameObject("Bold").AddComponent<CustomTag>();
+			foreach (var (field, value) in new[] { ("tagStartSymbol", "{b}"), ("tagEndSymbol", "{/b}"), ("replaceTagStartWith", "<b>"), ("replaceTagEndWith", "</b>") }) {
+				Harness.Set(bold, field, value);
+			}
+			Harness.Set(Cmd<RollingTextSayCommand>(), "storyText", "MERCURY: {b}Channel open.{/b} Three plans incoming.");
 			Run(() => Cmd<SayCommand>().Waiting);
 			Input.PressKey(KeyCode.Return);
 			var probe = Part("Probe");
@@ -159,6 +168,7 @@ namespace Garbenex.Tests {
 			PressUntil(() => Cmd<SayCommand>(2).Waiting);
 			Assert.Equal(5f, Pilot("Pluto").Rotation.z, 3);
 			Assert.Contains("MERCURY: Channel open. Three plans incoming.", Screen.VisibleTexts());
+			Assert.Contains(Part("Comms").GetComponentsInChildren<Text>(), t => t.text.Contains("<b>Channel open.</b>"));
 		}
 
 		[Fact]

@@ -100,11 +100,15 @@ namespace Garbenex.Tests {
 		}
 
 		[Fact]
-		public void BootWithNoQueuedSceneGoesOnToAlignment() {
+		public void BootWithNoQueuedSceneGoesOnToAlignmentOrToAPreparedScene() {
 			var sm = Pilot(GarbenexCharacter.Saturn, 2);
 			sm.HeadToBootSequence();
 			Harness.RunUntil(() => sm.State is GarbenexAlignmentState, 60f);
 			Assert.Contains("I'll decide when I have the numbers.", sm.BootState.GetComponentsInChildren<Text>(true).Select(t => t.text));
+			sm.BootState.PrepForTransition(targetScene: "SP1");
+			sm.HeadToBootSequence();
+			Harness.RunUntil(() => sm.State is GarbenexGameState && GameScene.Instance, 60f);
+			Assert.Equal("SP1", GameScene.Instance.gameObject.scene.name);
 		}
 
 		[Theory]
@@ -211,6 +215,10 @@ namespace Garbenex.Tests {
 			Assert.True(chat.ChatDone);
 			Harness.Click("ChannelClosed");
 			Assert.Same(sm.MissionSelectState, sm.State);
+			// A day with no chat keeps the closed one.
+			GarbenexLuaStore.Instance.CalendarDay = 8;
+			Go(chat);
+			Assert.True(!sm.IsTransitioning && Shows("Channel Closed"));
 		}
 
 		[Fact]

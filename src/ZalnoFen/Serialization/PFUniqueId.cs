@@ -50,7 +50,8 @@ namespace ZalnoFen.Serialization
             if( initialized )
             {
                 initialized = false;
-                uniqueIds.Remove(guid);
+                PFUniqueId registered;
+                if( uniqueIds.TryGetValue(guid, out registered) && ReferenceEquals(registered, this) ) { uniqueIds.Remove(guid); }
             }
         }
 
@@ -59,8 +60,8 @@ namespace ZalnoFen.Serialization
             // Repeat calls do nothing, so Awake and an explicit call register only once.
             if( initialized ) { return; }
             GenerateGuidAndCollectComponents();
-            // With a duplicate guid, the earlier instance keeps the entry. Disable on either one
-            // removes the entry by guid.
+            // With a duplicate guid, the earlier instance keeps the entry, and only its own Disable
+            // removes it.
             if( !uniqueIds.ContainsKey(guid) ) { uniqueIds.Add(guid, this); }
             initialized = true;
         }

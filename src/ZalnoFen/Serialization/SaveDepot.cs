@@ -146,77 +146,81 @@ namespace ZalnoFen.Serialization
 			}
 
 			IsSaving				= true;
-
-			var settings			= GetSettingsFor(mode);
-			var fn					= GetFullFilename(saveName);
-
-			var shot	= screenshotOverride;
-			if (screenshotOverride == null)
+			try
 			{
-				if (takeScreenshot == true && UICameraBehaviour.Instance)
+				var settings			= GetSettingsFor(mode);
+				var fn					= GetFullFilename(saveName);
+
+				var shot	= screenshotOverride;
+				if (screenshotOverride == null)
 				{
-					shot	= UICameraBehaviour.Instance.GetScreenshot();
+					if (takeScreenshot == true && UICameraBehaviour.Instance)
+					{
+						shot	= UICameraBehaviour.Instance.GetScreenshot();
+					}
 				}
-			}
 
-			using (var writer = ES2Writer.Create(fn, settings))
-			{
-				var	enc			= string.Empty;
-				// Without a GameScene no scene path is stored, and GetScenePath returns null for
-				// this slot.
-				if (GameScene.Instance)
+				using (var writer = ES2Writer.Create(fn, settings))
 				{
+					var	enc			= string.Empty;
+					// Without a GameScene no scene path is stored, and GetScenePath returns null for
+					// this slot.
+					if (GameScene.Instance)
+					{
+						writer.Write(
+							GameScene.Instance.gameObject.scene.name,
+							ScenePathKey
+							);
+
+						enc	= GameScene.Instance.GetDescription();
+					}
+
+
+					enc	+= appendDescription;
+					// Nothing is written when both parts are empty, and GetDescription then returns
+					// null.
+					if (string.IsNullOrEmpty(enc) == false)
+					{
+						writer.Write(
+							enc,
+							DescriptionKey
+							);
+					}
+
+					//write save time:
 					writer.Write(
-						GameScene.Instance.gameObject.scene.name,
-						ScenePathKey
+						DateTime.UtcNow,
+						SaveTimeKey
 						);
 
-					enc	= GameScene.Instance.GetDescription();
+					//write ids of the game objects that were part of this save:
+					var ids	= new HashSet<string>();
+					foreach (var p in PFUniqueId.UniqueIds)
+					{
+						p.Write(writer);
+						ids.Add(p.Guid);
+					}
+
+					writer.Write(ids, WrittenIdsKey);
+
+					writer.Save(false);
 				}
 
-
-				enc	+= appendDescription;
-				// Nothing is written when both parts are empty, and GetDescription then returns
-				// null.
-				if (string.IsNullOrEmpty(enc) == false)
+				// The screenshot is written after the slot writer is disposed, and always as a file,
+				// even when the slot itself goes to PlayerPrefs.
+				if (shot)
 				{
-					writer.Write(
-						enc,
-						DescriptionKey
-						);
+					ES2.SaveImage(shot, GetFullFilename(saveName, "png"));
 				}
 
-				//write save time:
-				writer.Write(
-					DateTime.UtcNow,
-					SaveTimeKey
-					);
-
-				//write ids of the game objects that were part of this save:
-				var ids	= new HashSet<string>();
-				foreach (var p in PFUniqueId.UniqueIds)
-				{
-					p.Write(writer);
-					ids.Add(p.Guid);
-				}
-
-				writer.Write(ids, WrittenIdsKey);
-
-				writer.Save(false);
+				// Read-text ids are only written to disk here, so ids marked after the last save are
+				// lost if the game ends first.
+				SaveReadTextIfNeeded();
 			}
-
-			// The screenshot is written after the slot writer is disposed, and always as a file,
-			// even when the slot itself goes to PlayerPrefs.
-			if (shot)
+			finally
 			{
-				ES2.SaveImage(shot, GetFullFilename(saveName, "png"));
+				IsSaving	= false;
 			}
-
-			// Read-text ids are only written to disk here, so ids marked after the last save are
-			// lost if the game ends first.
-			SaveReadTextIfNeeded();
-
-			IsSaving	= false;
 		}
 
 		#region Load Times
@@ -282,12 +286,13 @@ namespace ZalnoFen.Serialization
 
 			var fn		= GetFullFilename(saveName);
 			var mode	= new ES2Settings(ES2Settings.SaveLocation.File);
-			var reader	= ES2Reader.Create(fn, mode);
-			if (reader.TagExists(ScenePathKey))
+			using (var reader = ES2Reader.Create(fn, mode))
 			{
-				ret	= reader.Read<string>(ScenePathKey);
+				if (reader.TagExists(ScenePathKey))
+				{
+					ret	= reader.Read<string>(ScenePathKey);
+				}
 			}
-			reader.Dispose();
 
 			return	ret;
 		}
@@ -339,33 +344,37 @@ namespace ZalnoFen.Serialization
 				return;
 			}
 			IsLoading	= true;
-
-			var settings = GetSettingsFor(mode);
-			var fn		= GetFullFilename(saveName);
-
-			using (var reader = ES2Reader.Create(fn, settings))
+			try
 			{
-				//read ids that were part of the save game:
-				var ids	= reader.ReadHashSet<string>(WrittenIdsKey);
+				var settings = GetSettingsFor(mode);
+				var fn		= GetFullFilename(saveName);
 
-				//read each game object carrying any of those ids:
-				var enm	= PFUniqueId.UniqueIds;
-				// Iterates over a copy, so objects that join or leave UniqueIds while Read runs
-				// cannot break the loop.
-				var arr	= new PFUniqueId[enm.Count];
-				enm.CopyTo(arr, 0);
-				foreach (var g in arr)
+				using (var reader = ES2Reader.Create(fn, settings))
 				{
-					// Only objects whose Guid was stored in this save are read; all others keep
-					// their current state, and stored ids with no live object are skipped.
-					if (ids.Contains(g.Guid) == true)
+					//read ids that were part of the save game:
+					var ids	= reader.ReadHashSet<string>(WrittenIdsKey);
+
+					//read each game object carrying any of those ids:
+					var enm	= PFUniqueId.UniqueIds;
+					// Iterates over a copy, so objects that join or leave UniqueIds while Read runs
+					// cannot break the loop.
+					var arr	= new PFUniqueId[enm.Count];
+					enm.CopyTo(arr, 0);
+					foreach (var g in arr)
 					{
-						g.Read(reader);
+						// Only objects whose Guid was stored in this save are read; all others keep
+						// their current state, and stored ids with no live object are skipped.
+						if (ids.Contains(g.Guid) == true)
+						{
+							g.Read(reader);
+						}
 					}
 				}
 			}
-
-			IsLoading	= false;
+			finally
+			{
+				IsLoading	= false;
+			}
 		}
 
 		#region Game Parameters

@@ -68,7 +68,9 @@ namespace ZalnoFen.Social.Steam {
                 }
                 return;
             }
-            // A null callback is queued too and skipped when the queue is drained.
+            // A null callback is queued too and skipped when the queue is drained. Stats are asked
+            // for again, since the constructor's request may have failed.
+            SteamUserStats.RequestCurrentStats();
             enqueuedDescriptionFetches.Add(callback);
         }
 
