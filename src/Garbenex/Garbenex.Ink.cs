@@ -21,8 +21,8 @@ namespace Garbenex
         /// <summary>
         /// Accepts both "== name" and "== name ==" headers. Group 1 is the name.
         /// </summary>
-        static readonly Regex StitchAndTagFinder = new Regex("^\\s*==\\s*(\\w+)\\s*(==\\s*)?$");
-        static readonly Regex DivertFinder = new Regex("^\\s*->\\s*(\\w+)\\s*$");
+        internal static readonly Regex StitchAndTagFinder = new Regex("^\\s*==\\s*(\\w+)\\s*(==\\s*)?$");
+        internal static readonly Regex DivertFinder = new Regex("^\\s*->\\s*(\\w+)\\s*$");
         static readonly List<string> ResultsList = new List<string>(4);
         static readonly StringBuilder ResultBuilder = new StringBuilder();
 

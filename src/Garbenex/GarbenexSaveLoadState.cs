@@ -28,7 +28,6 @@ namespace Garbenex {
         /// appears; it can be loaded, not saved to.
         /// </summary>
         [SerializeField] private Button autosaveButton;
-        private const string AutosaveName = "auto";
 
         private DataMode mode = DataMode.Load;
         private IAsyncState returnState;
@@ -89,8 +88,8 @@ namespace Garbenex {
                 SetSlotLabel(slotButtons[i], (i + 1) + ". ", GetSlotName(i));
             }
             if (autosaveButton) {
-                autosaveButton.gameObject.SetActive(mode == DataMode.Load && HasSave(AutosaveName));
-                SetSlotLabel(autosaveButton, "AUTO. ", AutosaveName);
+                autosaveButton.gameObject.SetActive(mode == DataMode.Load && HasSave(GameScene.AutosaveName));
+                SetSlotLabel(autosaveButton, "AUTO. ", GameScene.AutosaveName);
             }
         }
 
@@ -150,7 +149,7 @@ namespace Garbenex {
                 SetMessage("The autosave cannot be saved over.");
                 return;
             }
-            LoadFrom(AutosaveName);
+            LoadFrom(GameScene.AutosaveName);
         }
 
         public void OnBackClicked() {

@@ -24,8 +24,6 @@ namespace Garbenex {
     /// RollingTextComplete on the chat state.
     /// </summary>
     public class RollingText : MonoBehaviour {
-        private static readonly Regex PassageFinder = new Regex("^\\s*==\\s*(\\w+)\\s*(==\\s*)?$");
-        private static readonly Regex DivertFinder = new Regex("^\\s*->\\s*(\\w+)\\s*$");
         private static readonly Regex SpeakerFinder = new Regex("^\\s*([^\\s:][^:]{0,31}?)\\s*:\\s*(.+)$");
 
         [SerializeField] private RectTransform contentTransform;
@@ -285,7 +283,7 @@ namespace Garbenex {
                 string line;
                 while ((line = reader.ReadLine()) != null) {
                     if (current == null) {
-                        var header = PassageFinder.Match(line);
+                        var header = TinyInkParser.StitchAndTagFinder.Match(line);
                         if (header.Success) {
                             current = header.Groups[1].Value;
                             first = first ?? current;
@@ -293,7 +291,7 @@ namespace Garbenex {
                         }
                         continue;
                     }
-                    var divert = DivertFinder.Match(line);
+                    var divert = TinyInkParser.DivertFinder.Match(line);
                     if (divert.Success) {
                         diverts[current] = divert.Groups[1].Value;
                         current = null;
@@ -326,7 +324,7 @@ namespace Garbenex {
 
         private static bool IsShownLine(string line) {
             var trimmed = line.Trim();
-            return trimmed.Length > 0 && !PassageFinder.IsMatch(line) && !DivertFinder.IsMatch(line);
+            return trimmed.Length > 0 && !TinyInkParser.StitchAndTagFinder.IsMatch(line) && !TinyInkParser.DivertFinder.IsMatch(line);
         }
     }
 }

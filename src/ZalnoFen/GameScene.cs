@@ -10,6 +10,8 @@ namespace ZalnoFen {
     /// </summary>
     [RequireComponent(typeof(PFUniqueId))]
     public class GameScene : MonoBehaviour {
+        public const string AutosaveName = "auto";
+
         [SerializeField]
         private Flowchart flowchart;
         [SerializeField]
@@ -85,7 +87,7 @@ namespace ZalnoFen {
         protected virtual void OnApplicationQuit() {
             // The autosave runs only in player builds, never in the editor.
             if (!Application.isEditor) {
-                SaveDepot.Instance.Save("auto");
+                SaveDepot.Instance.Save(AutosaveName);
             }
         }
     }

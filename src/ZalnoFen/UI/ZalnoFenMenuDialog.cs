@@ -12,12 +12,10 @@ namespace ZalnoFen.UI {
 	/// Choice menu that keeps a payload for every option on screen, so a save can hold an open menu
 	/// and a load can rebuild it (Restore, then DeferredRestore in the subclass). Each option takes the
 	/// first hidden cached button. When options have been added the menu saves itself to the game's
-	/// autosave ("auto", as GameScene writes on quit) at the end of the frame, unless SuppressSave is set.
+	/// autosave (the one GameScene writes on quit) at the end of the frame, unless SuppressSave is set.
 	/// </summary>
 	[RequireComponent(typeof(CanvasGroup))]
 	public abstract class ZalnoFenMenuDialog<T> : MenuDialog where T : OptionPayload {
-		private const string AutosaveName = "auto";
-
 		protected bool buttonClicked;
 		protected List<T> livePayloads = new List<T>();
 		protected int addedCount;
@@ -176,7 +174,7 @@ namespace ZalnoFen.UI {
 				SaveDepot.Instance.IsLoading || SaveDepot.Instance.IsSaving) {
 				yield break;
 			}
-			SaveDepot.Instance.Save(AutosaveName, SaveDepot.SaveMode.File);
+			SaveDepot.Instance.Save(GameScene.AutosaveName, SaveDepot.SaveMode.File);
 		}
 	}
 }
