@@ -12,10 +12,6 @@ namespace Garbenex
     // can actually be unit-tested.
     public static class TinyInkParser
     {
-        /// <summary>
-        /// The shared buffers are static, so calls to these methods must not overlap, for example
-        /// from two threads.
-        /// </summary>
         static readonly Regex TagFinder = new Regex("^\\s*==\\s*(\\w+)\\s*==\\s*$");
         static readonly Regex StitchFinder = new Regex("^\\s*==\\s*(\\w+)\\s*$");
         /// <summary>
@@ -23,6 +19,10 @@ namespace Garbenex
         /// </summary>
         internal static readonly Regex StitchAndTagFinder = new Regex("^\\s*==\\s*(\\w+)\\s*(==\\s*)?$");
         internal static readonly Regex DivertFinder = new Regex("^\\s*->\\s*(\\w+)\\s*$");
+        /// <summary>
+        /// The shared buffers are static, so calls to these methods must not overlap, for example
+        /// from two threads.
+        /// </summary>
         static readonly List<string> ResultsList = new List<string>(4);
         static readonly StringBuilder ResultBuilder = new StringBuilder();
 
@@ -49,7 +49,7 @@ namespace Garbenex
                 // an empty dictionary.
                 for (var chunkIdx = 0; chunkIdx < parachuteCount; chunkIdx++)
                 {
-                    // skip empty lines until we reach a stitch
+                    // skip lines until we reach a stitch
                     do
                     {
                         line = reader.ReadLine();
@@ -57,8 +57,7 @@ namespace Garbenex
 
                     if (line == null) break;
 
-                    var localLine = line;
-                    var match = StitchAndTagFinder.Match(localLine);
+                    var match = StitchAndTagFinder.Match(line);
                     var stitchName = match.Groups[1].Value;
 
                     ResultBuilder.Clear();
@@ -116,7 +115,7 @@ namespace Garbenex
                 string line;
                 for (var chunkIdx = 0; chunkIdx < parachuteCount; chunkIdx++)
                 {
-                    // skip empty lines until we reach a stitch
+                    // skip lines until we reach a stitch
                     do
                     {
                         line = reader.ReadLine();

@@ -144,9 +144,9 @@ namespace Garbenex
                     GetFader(0).Alpha = 1f;
                 });
 
-            var fadeInFirstTwo = new LeanTweenYieldInstruction(tw, true);
+            var fadeInFirst = new LeanTweenYieldInstruction(tw, true);
 
-            return new CompositeTerminableInstruction(fadeOutOthers, fadeInFirstTwo);
+            return new CompositeTerminableInstruction(fadeOutOthers, fadeInFirst);
         }
 
         Text GetText(int i)

@@ -324,10 +324,9 @@ namespace Garbenex
                 GarbenexLuaStore.Instance.SetBool(SawVarName, true);
                 GarbenexSaveDepot.Instance.SetGameParameter(SawVarName, true);
 
-                string[] duh = AllVarNames;
                 // The achievement needs every entry in AllVarNames set in the save depot; the
                 // store flag alone does not count.
-                if (duh.All(name => GarbenexSaveDepot.Instance.GetGameParameterBool(name, false)))
+                if (AllVarNames.All(name => GarbenexSaveDepot.Instance.GetGameParameterBool(name, false)))
                 {
                     GarbenexStateMachine.Instance.UnlockAchievement("GARBENEX_CHAT_ALL");
                 }
