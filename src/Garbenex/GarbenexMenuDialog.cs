@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 using ZalnoFen.UI;
@@ -104,7 +103,7 @@ namespace Garbenex {
           desc.subTitleText.gameObject.SetActive(false);
         }
 
-        ((CanvasGroup)nextButton.GetComponent<CanvasGroup>()).alpha = 1f;
+        nextButton.GetComponent<CanvasGroup>().alpha = 1f;
       }
 
       return base.AddOptionInternal(text, interactable, targetBlock);
@@ -391,8 +390,7 @@ namespace Garbenex {
     }
 
     /// <summary>
-    /// The fade out takes fadeInTime, so one setting controls both directions; the full clear runs
-    /// only when the tween completes.
+    /// The fade out takes fadeInTime; the full clear runs only when the tween completes.
     /// </summary>
     protected override IEnumerator ClearAnimated() {
       this.fadeoutDesc = LeanTween.value(this.gameObject, f => {

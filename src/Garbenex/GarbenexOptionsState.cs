@@ -59,7 +59,7 @@ namespace Garbenex {
         protected override void Awake() {
             overrider = GetComponent<PerCharacterUIOverrideBehaviour>();
             base.Awake();
-            (gameObject as GameObject).SetActive(false);
+            gameObject.SetActive(false);
             DisableInteraction();
             sfxSlider.onValueChanged.AddListener(SFXSliderChanged);
             musicSlider.onValueChanged.AddListener(MusicSliderChanged);
@@ -79,18 +79,18 @@ namespace Garbenex {
             // The full-screen layout with a label, back button and background is used when in
             // game, when coming from the main menu, or when no character is chosen. Otherwise the
             // sidebar is shown.
-            var grepWarped = contextualMenu || fromMainMenu ||
+            var useFullScreenLayout = contextualMenu || fromMainMenu ||
                 GarbenexLuaStore.Instance.Character == GarbenexCharacter.NONE;
             if(darkenRoot) {
                 darkenRoot.gameObject.SetActive(InGame);
             }
-            SidebarRoot.SetActive(!grepWarped);
-            labelRoot.SetActive(grepWarped);
-            backButton.gameObject.SetActive(grepWarped);
+            SidebarRoot.SetActive(!useFullScreenLayout);
+            labelRoot.SetActive(useFullScreenLayout);
+            backButton.gameObject.SetActive(useFullScreenLayout);
             mainMenuButton.gameObject.SetActive(!fromMainMenu);
             saveButton.gameObject.SetActive(!fromMainMenu);
 
-			overrider.SuppressPerCharacterOverrides = grepWarped;
+			overrider.SuppressPerCharacterOverrides = useFullScreenLayout;
 
             // Game time is frozen while the menu is open in game; Exit puts back the saved scale.
             if(contextualMenu) {
@@ -98,7 +98,7 @@ namespace Garbenex {
                 Time.timeScale = 0;
             }
 
-            backgroundImage.enabled = grepWarped;
+            backgroundImage.enabled = useFullScreenLayout;
 
             return base.Enter(lastState);
         }
@@ -169,10 +169,10 @@ namespace Garbenex {
         /// before it is assigned.
         /// </summary>
         protected override void PullSFXMixerToSlider() {
-            var masterVol = 0.0f;
-            var got = mixer.GetFloat(SFXVolumeMixerProp, out masterVol);
+            var decibels = 0.0f;
+            var got = mixer.GetFloat(SFXVolumeMixerProp, out decibels);
             if(got) {
-                var linearVol = ZalnoFenUtils.DecibelToLinear(masterVol);
+                var linearVol = ZalnoFenUtils.DecibelToLinear(decibels);
                 sfxSlider.value = linearVol;
             } else {
                 Debug.LogWarning("Couldn't get SFX prop " + SFXVolumeMixerProp);
@@ -183,10 +183,10 @@ namespace Garbenex {
         /// Unlike the SFX version, this logs nothing when the property cannot be read.
         /// </summary>
         protected override void PullMusicMixerToSlider() {
-            var masterVol = 0.0f;
-            var got = mixer.GetFloat(MusicVolumeMixerProp, out masterVol);
+            var decibels = 0.0f;
+            var got = mixer.GetFloat(MusicVolumeMixerProp, out decibels);
             if(got) {
-                var linearVol = ZalnoFenUtils.DecibelToLinear(masterVol);
+                var linearVol = ZalnoFenUtils.DecibelToLinear(decibels);
                 musicSlider.value = linearVol;
             }
         }

@@ -126,7 +126,7 @@ namespace Garbenex {
                 backgroundContinuation = ApplyBackgrounds();
             }
 
-            (gameObject as GameObject).SetActive(true);
+            gameObject.SetActive(true);
 
             if(HasPresentAnimation) {
                 var overrider = GetComponent<PerCharacterUIOverrideBehaviour>();
@@ -137,7 +137,7 @@ namespace Garbenex {
                     PresentState.normalizedTime = 1.0F;
                 } else {
                     Animation.clip = PresentClip;
-                    var got = Animation.Play();
+                    Animation.Play();
                     // Waits until the present clip finishes, and only then turns input on.
                     while(animation.isPlaying){
                         yield return null;

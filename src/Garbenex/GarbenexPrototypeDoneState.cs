@@ -30,7 +30,7 @@ namespace Garbenex {
             }
 
             ApplyBackgroundAudio();
-            (gameObject as GameObject).SetActive(true);
+            gameObject.SetActive(true);
 
             if(lastState == GarbenexStateMachine.Instance.BootState) {
                 yield return GarbenexStateMachine.Instance.FadeToBlackTransition.RunOut(0.75F).GetEnumerator();
@@ -52,7 +52,7 @@ namespace Garbenex {
         }
 
         /// <summary>
-        /// Quit does not clear the latch, so it still works after another button was pressed.
+        /// Quit checks the latch but does not clear it, so the other buttons still work after Quit.
         /// </summary>
         public void OnQuitClicked() {
             if(!acceptingInput) {
