@@ -292,8 +292,7 @@ namespace Garbenex
     {
       get
       {
-        int value = GetInt("MemFound", -1);
-        return value;
+        return GetInt("MemFound", -1);
       }
       set
       {
@@ -304,9 +303,9 @@ namespace Garbenex
     //
     // Ratio of the most points the faction has
     //
-    public float CradGraceRatio { get { return CradGrace / 8f; } }
-    public float CelMechRatio { get { return CelMech / 8f; } }
-    public float MemFoundRatio { get { return MemFound / 8f; } }
+    public float CradGraceRatio { get { return CradGrace / MAX_FACTION_POINTS; } }
+    public float CelMechRatio { get { return CelMech / MAX_FACTION_POINTS; } }
+    public float MemFoundRatio { get { return MemFound / MAX_FACTION_POINTS; } }
 
     public int CalendarDay
     {

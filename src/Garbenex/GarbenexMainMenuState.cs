@@ -134,8 +134,7 @@ namespace Garbenex
         delay += 0.25f;
         return new LeanTweenYieldInstruction(descr, justIgnore: true);
       });
-      var composite = new CompositeTerminableInstruction(all.ToArray());
-      return composite;
+      return new CompositeTerminableInstruction(all.ToArray());
     }
 
     public override IEnumerator Exit(IAsyncState nextState) {

@@ -231,7 +231,8 @@ namespace Garbenex {
         }
 
         /// <summary>
-        /// With no character stored, LunaTerra's missions are shown. Any entry left null by
+        /// GetCharacter never gives null, so the LunaTerra fallback never applies: with no character
+        /// stored, NONE makes GetContentsForCharacterAndDay throw. Any entry left null by
         /// GetContentsByName makes the loop throw when it reads EpisodeTitle.
         /// </summary>
         protected override void TryPopulate() {
@@ -258,18 +259,14 @@ namespace Garbenex {
                 // description is replaced by the completion text.
                 if(Garbenex.GarbenexLuaStore.Instance.GetPlayedMission(contents.SceneName)) {
                     block.button.interactable = false;
-                    var dest = block.confirmationBlock.nameText;
-                    var localName = name;
-                    block.headerText.text = localName;
-                    dest.text = localName;
+                    block.headerText.text = name;
+                    block.confirmationBlock.nameText.text = name;
                     block.detailText.text = "[MISSION COMPLETE]";
                     block.root.SetActive(true);
                 } else {
                     block.button.interactable = true;
-                    var dest = block.confirmationBlock.nameText;
-                    var localName = name;
-                    block.headerText.text = localName;
-                    dest.text = localName;
+                    block.headerText.text = name;
+                    block.confirmationBlock.nameText.text = name;
                     block.detailText.text = contents.MissionDescription + " →";
                     block.root.SetActive(true);
                 }

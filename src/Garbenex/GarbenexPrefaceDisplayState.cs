@@ -165,8 +165,7 @@ namespace Garbenex {
                     return string.Empty;
                 
             }
-            var content = KillAll.Replace(asset.text, string.Empty).Trim();
-            return content;
+            return KillAll.Replace(asset.text, string.Empty).Trim();
         }
     }
 }
