@@ -42,7 +42,6 @@ namespace ZalnoFen
 				return;
 			}
 
-			var currentEuler = actor.TargetRotation;
 			// Unset axes contribute 0, so they keep their current angle. Example: x unset, z set
 			// to 15 gives (0, 0, 15), turning only around z.
 			var euler = new Vector3(!_byX.useValue ? 0f : _byX.value,
@@ -54,7 +53,6 @@ namespace ZalnoFen
 		public override void Preview(bool animate)
 		{
 			if (!actor) return;
-			var currentEuler = actor.TargetRotation;
 			var euler = new Vector3(!_byX.useValue ? 0f : _byX.value,
 														 !_byY.useValue ? 0f : _byY.value,
 			                       !_byZ.useValue ? 0f : _byZ.value);

@@ -88,8 +88,8 @@ namespace ZalnoFen {
 					runningCommand = null;
 				}
 			}
-			// True when nothing is still running, including when the command could not be
-			// terminated.
+			// True when nothing is still running; a command that may not be terminated keeps it
+			// false until it ends.
 			return ( ( object ) runningCommand == null || !runningCommand.keepWaiting );
 		}
 

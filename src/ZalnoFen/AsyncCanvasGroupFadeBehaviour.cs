@@ -36,9 +36,9 @@ namespace ZalnoFen {
 
 			// A serialized opacity, when set, overrides whatever alpha the CanvasGroup had.
 			if ( cachedOpacity.useValue ) {
-				float pos = cachedOpacity.value;
-				Opacity = pos;
-				TargetOpacity = pos;
+				float opacity = cachedOpacity.value;
+				Opacity = opacity;
+				TargetOpacity = opacity;
 			}
 			else {
 				TargetOpacity = Opacity;
@@ -57,9 +57,8 @@ namespace ZalnoFen {
 			// Equal opacity or no duration applies the value at once and ends any running fade.
 			if ( Mathf.Approximately( Opacity, opacity ) || duration <= 0 ) {
 				TerminateRunningCommand();
-				float alpha = opacity;
-				Opacity = alpha;
-				TargetOpacity = alpha;
+				Opacity = opacity;
+				TargetOpacity = opacity;
 				return TerminableYieldInstruction.Complete;
 			}
 
@@ -81,7 +80,7 @@ namespace ZalnoFen {
 		public float Alpha {
 			get { InitializeIfNeeded(); return CanvasGroup.alpha; }
 			// Setting alpha directly also moves the target, so the two stay in step.
-			set { InitializeIfNeeded(); float val = value; CanvasGroup.alpha = val; TargetOpacity = val; }
+			set { InitializeIfNeeded(); CanvasGroup.alpha = value; TargetOpacity = value; }
 		}
 		public float Opacity {
 			get { return Alpha; }

@@ -77,9 +77,8 @@ namespace ZalnoFen {
 			if ( Position == destination || duration <= 0 ) {
 				TerminateRunningCommand();
 
-				Vector2 finalDestination = destination;
-				Position = finalDestination;
-				TargetPosition = finalDestination;
+				Position = destination;
+				TargetPosition = destination;
 				return TerminableYieldInstruction.Complete;
 			}
 

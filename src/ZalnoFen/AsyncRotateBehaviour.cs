@@ -42,21 +42,19 @@ namespace ZalnoFen {
 		public TerminableYieldInstruction RotateAdd( Vector3 eulerAngles, float duration, LeanTweenType ease ) {
 			// Adds to the target rather than the current angle, so repeated calls during a tween
 			// add up; for example a target of 30 plus 45 gives 75.
-			Vector3 val = TargetRotation + eulerAngles;
-			return RotateTo( val, duration, ease );
+			return RotateTo( TargetRotation + eulerAngles, duration, ease );
 		}
 
 		public virtual TerminableYieldInstruction RotateTo( Vector3 eulerAngles, float duration, LeanTweenType ease ) {
 			InitializeIfNeeded();
 
 			// Compares against localEulerAngles, which Unity normalises to 0–360, so an angle like
-			// -90 never matches and always tweens.
+			// -90 never matches and, given a duration, always tweens.
 			if ( Rotation == eulerAngles || duration <= Mathf.Epsilon ) {
 				TerminateRunningCommand();
 
-				Vector3 finalEuler = eulerAngles;
-				Rotation = finalEuler;
-				TargetRotation = finalEuler;
+				Rotation = eulerAngles;
+				TargetRotation = eulerAngles;
 				return TerminableYieldInstruction.Complete;
 			}
 			TargetRotation = eulerAngles;
@@ -68,7 +66,7 @@ namespace ZalnoFen {
 
 		public Vector3 Rotation {
 			get { InitializeIfNeeded(); return transform.localEulerAngles; }
-			set { InitializeIfNeeded(); Vector3 val = value; transform.localEulerAngles = val; TargetRotation = val; }
+			set { InitializeIfNeeded(); transform.localEulerAngles = value; TargetRotation = value; }
 		}
 
 		public Vector3 TargetRotation {

@@ -57,9 +57,8 @@ namespace ZalnoFen {
 			if ( Scale3 == scale || duration <= Mathf.Epsilon ) {
 				TerminateRunningCommand();
 
-				Vector3 finalScale = scale;
-				Scale3 = finalScale;
-				TargetScale3 = finalScale;
+				Scale3 = scale;
+				TargetScale3 = scale;
 				return TerminableYieldInstruction.Complete;
 			}
 			TargetScale3 = scale;
@@ -72,7 +71,7 @@ namespace ZalnoFen {
 
 		public Vector3 Scale3 {
 			get { InitializeIfNeeded(); return transform.localScale; }
-			set { InitializeIfNeeded(); Vector3 val = value; transform.localScale = val; TargetScale3 = val; }
+			set { InitializeIfNeeded(); transform.localScale = value; TargetScale3 = value; }
 		}
 		public Vector2 Scale2 {
 			// Reads Scale3 twice; both reads give the same value.
