@@ -22,9 +22,9 @@ namespace ZalnoFen.Serialization
         /// </summary>
         public static void ClearDeadIds()
         {
-            List<string> deadIds = new List<string>(uniqueIds.Keys);
+            List<string> keys = new List<string>(uniqueIds.Keys);
 
-            foreach( string s in deadIds )
+            foreach( string s in keys )
             {
                 if( uniqueIds[s] == null )
                 {
@@ -93,8 +93,7 @@ namespace ZalnoFen.Serialization
         }
 
         /// <summary>
-        /// This must visit the GameObject and then serializeThese in the same order as Write, so
-        /// each tag matches its block.
+        /// Each part reads under the tag prefix that Write gave it.
         /// </summary>
         public void Read(ES2Reader reader)
         {
@@ -139,8 +138,7 @@ namespace ZalnoFen.Serialization
        
         private bool CanSerialize(Type type)
         {
-            ES2Type es2type = ES2TypeManager.GetES2Type(type);
-            return !(es2type == null);
+            return ES2TypeManager.GetES2Type(type) != null;
         }
         
     }

@@ -112,8 +112,7 @@ namespace ZalnoFen.Serialization
 		{
 			var settings	= GetSettingsFor(mode);
 			var fn			= GetFullFilename(saveName);
-			var ret			= ES2.Exists(fn, settings);
-			return	ret;
+			return	ES2.Exists(fn, settings);
 		}
 
 		//returns false if no such save could be found
@@ -162,7 +161,7 @@ namespace ZalnoFen.Serialization
 
 				using (var writer = ES2Writer.Create(fn, settings))
 				{
-					var	enc			= string.Empty;
+					var	description	= string.Empty;
 					// Without a GameScene no scene path is stored, and GetScenePath returns null for
 					// this slot.
 					if (GameScene.Instance)
@@ -172,17 +171,17 @@ namespace ZalnoFen.Serialization
 							ScenePathKey
 							);
 
-						enc	= GameScene.Instance.GetDescription();
+						description	= GameScene.Instance.GetDescription();
 					}
 
 
-					enc	+= appendDescription;
+					description	+= appendDescription;
 					// Nothing is written when both parts are empty, and GetDescription then returns
 					// null.
-					if (string.IsNullOrEmpty(enc) == false)
+					if (string.IsNullOrEmpty(description) == false)
 					{
 						writer.Write(
-							enc,
+							description,
 							DescriptionKey
 							);
 					}
@@ -236,8 +235,8 @@ namespace ZalnoFen.Serialization
 
 			var fn		= GetFullFilename(saveName);
 			// Reads only from the file location, so a Memory save yields null here.
-			var mode	= new ES2Settings(ES2Settings.SaveLocation.File);
-			using (var reader = ES2Reader.Create(fn, mode))
+			var settings	= new ES2Settings(ES2Settings.SaveLocation.File);
+			using (var reader = ES2Reader.Create(fn, settings))
 			{
 				if (reader.TagExists(DescriptionKey) == true)
 				{
@@ -259,8 +258,8 @@ namespace ZalnoFen.Serialization
 			DateTime?	ret = null;
 
 			var fn		= GetFullFilename(saveName);
-			var mode	= new ES2Settings(ES2Settings.SaveLocation.File);
-			using (var reader = ES2Reader.Create(fn, mode))
+			var settings	= new ES2Settings(ES2Settings.SaveLocation.File);
+			using (var reader = ES2Reader.Create(fn, settings))
 			{
 				if (reader.TagExists(SaveTimeKey) == true)
 				{
@@ -285,8 +284,8 @@ namespace ZalnoFen.Serialization
 			string ret	= null;
 
 			var fn		= GetFullFilename(saveName);
-			var mode	= new ES2Settings(ES2Settings.SaveLocation.File);
-			using (var reader = ES2Reader.Create(fn, mode))
+			var settings	= new ES2Settings(ES2Settings.SaveLocation.File);
+			using (var reader = ES2Reader.Create(fn, settings))
 			{
 				if (reader.TagExists(ScenePathKey))
 				{
@@ -325,8 +324,7 @@ namespace ZalnoFen.Serialization
 
 			var rect	= new Rect(0, 0, tex.width, tex.height);
 			// Pivot at the centre, 100 pixels per world unit.
-			var	ret		= Sprite.Create(tex, rect, new Vector2(0.5f, 0.5f), 100.0f);
-			return	ret;
+			return	Sprite.Create(tex, rect, new Vector2(0.5f, 0.5f), 100.0f);
 		}
 
 
@@ -385,33 +383,33 @@ namespace ZalnoFen.Serialization
 		public	void	SetGameParameter<T>(string key, T value)
 		{
 			//grab file name and open settings
-			var mode			= new ES2Settings(ES2Settings.SaveLocation.File);
+			var settings		= new ES2Settings(ES2Settings.SaveLocation.File);
 			var fn				= GetFullFilename(GameParamFilename);
 
 			//write value:
-			ES2.Save(value, fn +"?tag=" +key, mode);
+			ES2.Save(value, fn +"?tag=" +key, settings);
 		}
 
 		public	T	GetGameParameter<T>(string key, T def = default(T))
 		{
-			var mode			= new ES2Settings(ES2Settings.SaveLocation.File);
+			var settings		= new ES2Settings(ES2Settings.SaveLocation.File);
 			var fn				= GetFullFilename(GameParamFilename) +"?tag=" +key;
 			var ret	= def;
-			if (ES2.Exists(fn, mode))
+			if (ES2.Exists(fn, settings))
 			{
-				ret	= ES2.Load<T>(fn, mode);
+				ret	= ES2.Load<T>(fn, settings);
 			}
 			return	ret;
 		}
 
 		public	List<T>	GetGameParameterList<T>(string key)
 		{
-			var mode			= new ES2Settings(ES2Settings.SaveLocation.File);
+			var settings		= new ES2Settings(ES2Settings.SaveLocation.File);
 			var fn				= GetFullFilename(GameParamFilename) +"?tag=" +key;
 			List<T>	ret;
-			if (ES2.Exists(fn, mode))
+			if (ES2.Exists(fn, settings))
 			{
-				ret	= ES2.LoadList<T>(fn, mode);
+				ret	= ES2.LoadList<T>(fn, settings);
 			}
 			else
 			{
@@ -468,8 +466,7 @@ namespace ZalnoFen.Serialization
 		ES2Settings		GetSettingsFor(SaveMode mode)
 		{
 			// Memory saves are kept in PlayerPrefs.
-			var ret	= new ES2Settings((mode == SaveMode.File) ? ES2Settings.SaveLocation.File : ES2Settings.SaveLocation.PlayerPrefs);
-			return	ret;
+			return	new ES2Settings((mode == SaveMode.File) ? ES2Settings.SaveLocation.File : ES2Settings.SaveLocation.PlayerPrefs);
 		}
 
 		#region ReadText

@@ -67,8 +67,7 @@ namespace ZalnoFen.Social.Steam
             DateTime epochTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
             // unlockTime is Unix seconds in UTC. For example, 86400 gives 1970-01-02 and 0 gives
             // the epoch itself.
-            epochTime = epochTime.AddSeconds(unlockTime);
-            lastReportedDate = epochTime;
+            lastReportedDate = epochTime.AddSeconds(unlockTime);
 
             // Steam reports only achieved or not, so percentCompleted here is always either 0 or
             // 100.

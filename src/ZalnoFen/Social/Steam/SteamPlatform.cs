@@ -161,8 +161,7 @@ namespace ZalnoFen.Social.Steam {
             if (achievementDescriptions == null) {
                 achievementDescriptions = new IAchievementDescription[numberOfAchievements];
                 for (uint index = 0; (index < numberOfAchievements); ++index) {
-                    SteamAchievementDescription desc = new SteamAchievementDescription(index);
-                    achievementDescriptions[index] = desc;
+                    achievementDescriptions[index] = new SteamAchievementDescription(index);
                 }
 
                 foreach (Action<IAchievementDescription[]> onRecieved in enqueuedDescriptionFetches) {
@@ -178,8 +177,7 @@ namespace ZalnoFen.Social.Steam {
                 // Achievements are rebuilt on every reply so waiting callers see current stats.
                 achievements = new IAchievement[numberOfAchievements];
                 for (uint index = 0; (index < numberOfAchievements); ++index) {
-                    SteamAchievement achievement = new SteamAchievement(index);
-                    achievements[index] = achievement;
+                    achievements[index] = new SteamAchievement(index);
                 }
 
                 // The queue is copied and cleared before the callbacks run, so a callback that
