@@ -44,8 +44,7 @@ namespace ZalnoFen
 				return false;
 			}
 
-			// No Script is needed for a table; making one would have MoonSharp look for Unity's
-			// asset loader, which the engine stand-in does not have.
+			// No Script is needed for a table.
 			values = new Table(null);
 			return true;
 		}

@@ -39,8 +39,7 @@ namespace ZalnoFen {
 		/// Returns the id of an object.
 		/// </summary>
 		public int GetObjectId(UnityEngine.Object o){
-			// Stays -1 for an unknown object, but TryGetValue resets it to 0 on a miss, so a
-			// missing object returns 0.
+			// TryGetValue sets id to 0 on a miss, so a missing object returns 0, not -1.
 			int id = -1;
 			assetDbByObject.TryGetValue(o, out id);
 			return id;

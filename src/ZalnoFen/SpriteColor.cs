@@ -54,8 +54,8 @@ namespace ZalnoFen
                          .setOnUpdateColor(delegate(Color c) { spriteRenderer.color = c; }),
                 delegate {
                 spriteRenderer.color = targetColor;
-                // A full fade-out hides the object after the final colour is set; step 420 brings
-                // it back on the next fade.
+                // A full fade-out hides the object after the final colour is set; the next fade
+                // re-activates it.
                 if (targetColor.a <= 0.0f) {
                     spriteRenderer.gameObject.SetActive(false);
                 }

@@ -8,8 +8,7 @@ namespace ZalnoFen
 	{
 		public object Clone ()
 		{
-			// Shallow copy: value fields are duplicated, but MaybeVector3 and other
-			// reference-typed fields stay shared with the source.
+			// Shallow copy; every field is a value type, so the copy shares nothing with the source.
 			return this.MemberwiseClone ();
 		}
 

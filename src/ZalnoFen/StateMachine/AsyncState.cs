@@ -29,17 +29,17 @@ namespace ZalnoFen.StateMachine
     public class BaseAsyncState : IAsyncState
     {
         /// <summary>
-        /// Occurs when the state is being switched to and the previous state has completed its Exit function.
+        /// Occurs when the state is being switched to, once the previous state's Exit has run its first step; the two then run side by side.
         /// </summary>
         /// <param name="previousState">The completing state.</param>
-        /// <returns>A IEnumerator execute in a coroutine. The next state will Enter after the first MoveNext() completes.</returns>
+        /// <returns>A IEnumerator executed in a coroutine.</returns>
         public virtual IEnumerator Enter( IAsyncState previousState ) { yield break; }
 
         /// <summary>
         /// Occurs when the state is being switched from.
         /// </summary>
         /// <param name="newState">The state being re-assigned to the machine.</param>
-        /// <returns>A coroutine to execute. The next state Enter once it's MoveNext() returns false.</returns>
+        /// <returns>A coroutine to execute. The next state's Enter starts after its first MoveNext().</returns>
         public virtual IEnumerator Exit( IAsyncState newState ) { yield break; }
 
         public virtual void Interrupt()

@@ -235,8 +235,7 @@ namespace ZalnoFen.StateMachine.VN
             loadingOps.Remove(sceneName);
 
             // Now that our scene is loaded and active, go back to the gamestate / fungus
-            GameScene gameScene = GameScene.Instance;
-            if (gameScene)
+            if (GameScene.Instance)
             {
                 // A null saveName makes the game state start a new story.
                 VNStateMachine.Instance.GameState.TransitionIntoWithSave(saveName);
